@@ -1,0 +1,179 @@
+using UnityEngine;
+using Airport2015.Gameplay.Audio;
+using Airport2015.Properties;
+using Airport2015.Gameplay.AutoParts;
+using Airport2015.Gameplay.Minigame;
+
+namespace Airport2015.Gameplay.Dynamic {
+	public class SnowBroom : Vehicle {
+		public Broom broom;
+
+		public SnowBroom() {
+
+		}
+
+		public override void Awake() {
+			base.Awake();
+		}
+
+		public override void Init() {
+			visible=true;
+
+			// From the parent
+			base.Init();
+
+			// Add extra stuff
+			AddSender(new Vector3(0, 0.7f, 0.3f), Vector3.zero, new Vector3(1.5f, 1.4f, 4.0f), type);
+		}
+
+		public override void SetProperties( Properties.Vehicle propsVehicle ) {
+			// From the parent
+			AddCenterOfMass(propsVehicle.centerOfMass.localPosition, propsVehicle.centerOfMass.localRotation);
+			AddLookAtAnchor(propsVehicle.lookAtAnchor.localPosition, propsVehicle.lookAtAnchor.localRotation);
+			AddFirstPersonAnchor(propsVehicle.firstPersonAnchor.localPosition, propsVehicle.firstPersonAnchor.localRotation);
+
+			// Add broom
+			AddBroom();
+
+			// From the parent
+			AddColliders(propsVehicle.colliders);
+			AddHeadlight(propsVehicle.headlight.localPosition, propsVehicle.headlight.localRotation, propsVehicle.headlight.localScale);
+			AddLensFlares(propsVehicle.flares);
+			AddDriver(propsVehicle.propsDriver);
+		}
+
+		public override void OnFixedUpdate() {
+			lastPosition=position;
+
+			// Logical
+			switch( status ) {
+				case Status.Normal:
+				case Status.Stabilized:
+					if( driver != null ) {
+						driver.OnFixedUpdate();
+					}
+					break;
+			}
+
+			if( !isSelected ) {
+				return;
+			}
+
+			// Visual
+			foreach(Lamp lamp in lamps.Values) {
+				lamp.OnFixedUpdate();
+			}
+			if( wiper != null ) {
+				wiper.OnFixedUpdate();
+			}
+			if( steeringWheel != null ) {
+				steeringWheel.OnFixedUpdate();
+			}
+			if( broom != null ) {
+				broom.OnFixedUpdate();
+			}
+		}
+
+		public override void OnUpdate() {
+			// Logical
+			switch( status ) {
+			case Status.Normal:
+				OnNormal();
+				if( driver != null ) {
+					driver.OnUpdate();
+				}
+				break;
+			case Status.Stabilized:
+				OnStabilized();
+				if( driver != null ) {
+					driver.OnUpdate();
+				}
+				break;
+			}
+
+			// Visual
+			foreach(Lamp lamp in lamps.Values) {
+				lamp.OnUpdate();
+			}
+			if( wiper != null ) {
+				wiper.OnUpdate();
+			}
+			if( steeringWheel != null ) {
+				steeringWheel.OnUpdate();
+			}
+			if( broom != null ) {
+				broom.OnUpdate();
+			}
+		}
+
+		protected override void OnNormal() {
+			if( world.b2Input.GetKeyUp(Key.Stabilize) ) {
+				world.audioManager.Play("broom_03", transform.root, true, 128);
+				status=Status.Stabilized;
+
+				broom.spinRate=360.0f;
+			}
+		}
+
+		protected override void OnStabilized() {
+			Sound sound=world.audioManager.Find("broom_03", transform.root);
+			if( sound != null ) {
+				float pitch=Mathf.Abs(broom.spin/broom.spinRate);
+				world.audioManager.SetPitch(sound, pitch);
+			}
+			if( world.b2Input.GetKeyUp(Key.Stabilize) ) {
+				world.audioManager.Stop("broom_03", transform.root);
+				status=Status.Normal;
+
+				broom.spinRate=0.0f;
+			}
+		}
+
+		// Public
+		public override void Connect( Receiver receiver ) {
+			// From the parent
+			base.Connect(receiver);
+		}
+
+		public override void Disconnect( Receiver receiver ) {
+			// From the parent
+			base.Disconnect(receiver);
+		}
+
+		// Protected
+		protected override void SetupWiper() {
+			// From the parent
+			base.SetupWiper();
+		}
+
+		protected override void SetupLamps() {
+			// From the parent
+			base.SetupLamps();
+		}
+
+		protected override void AddLookAtAnchor(Vector3 localPosition, Vector3 localRotation) {
+			// From the parent
+			base.AddLookAtAnchor(localPosition, localRotation);
+		}
+
+		protected override void AddFirstPersonAnchor(Vector3 localPosition, Vector3 localRotation) {
+			// From the parent
+			base.AddFirstPersonAnchor(localPosition, localRotation);
+		}
+
+		public override void AddSender(Vector3 localPosition, Vector3 localRotation, Vector3 localScale, Type type, Transform parent=null) {
+			// From the parent
+			base.AddSender(localPosition, localRotation, localScale, type, parent);
+		}
+
+		protected void AddBroom() {
+			GameObject broom=transform.FindChild("Broom").gameObject;
+			broom.name="Broom ("+broom.GetHashCode()+")";
+
+			this.broom=broom.AddComponent<Broom>();
+			this.broom.world=world;
+			this.broom.vehicle=this;
+			this.broom.Init();
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Airport2015.Gameplay.Minigame
+{
+
+    public enum Status { None, Standby, Connected, Completed }
+
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TipsFollowMe : MonoBehaviour
+{
+		void Start ()
+		{
+				
+		}
+
+		void Update ()
+		{
+		}
+}
