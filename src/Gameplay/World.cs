@@ -8,7 +8,6 @@ using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.UI.Dialog;
 using Airport2015.Gameplay.UI.Minimap;
-using Airport2015.Gameplay.Achievement;
 using Airport2015.Data.XML;
 
 namespace Airport2015.Gameplay

@@ -5,6 +5,7 @@ namespace Airport2015.Gameplay
     using Gameplay.Dynamic;
     using Gameplay.Minigame;
     using Gameplay.UI;
+    using Dialog = Gameplay.UI.Dialog;
     /// <summary>
     /// Recycle everything when mission end.
     /// Such as:
@@ -17,8 +18,8 @@ namespace Airport2015.Gameplay
         public List<Dialog.Box> dialogBoxes;
         public List<Base> minigames;
         public List<Airplane> airplanes;
-        public List<CargoCenter> cargoCenters;
-        public List<BusStation> busStations;
+        public List<Dynamic.CargoCenter> cargoCenters;
+        public List<Dynamic.BusStation> busStations;
 
         #region Functions
 
@@ -65,7 +66,7 @@ namespace Airport2015.Gameplay
             airplanes.Add(_item);
         }
 
-        public void Add(CargoCenter _item)
+        public void Add(Dynamic.CargoCenter _item)
         {
             if (cargoCenters.Contains(_item))
             {
@@ -82,7 +83,7 @@ namespace Airport2015.Gameplay
             cargoCenters.Add(_item);
         }
 
-        public void Add(BusStation _item)
+        public void Add(Dynamic.BusStation _item)
         {
             if (busStations.Contains(_item))
             {
@@ -108,8 +109,8 @@ namespace Airport2015.Gameplay
             dialogBoxes = new List<Dialog.Box>();
             minigames = new List<Base>();
             airplanes = new List<Airplane>();
-            cargoCenters = new List<CargoCenter>();
-            busStations = new List<BusStation>();
+            cargoCenters = new List<Dynamic.CargoCenter>();
+            busStations = new List<Dynamic.BusStation>();
         }
 
         public void Empty()
@@ -130,10 +131,10 @@ namespace Airport2015.Gameplay
                     (minigames[0].body as Vehicle).RemoveMinigame(minigames[0]);
                 else if (minigames[0].body as Airplane != null)
                     (minigames[0].body as Airplane).RemoveMinigame(minigames[0]);
-                else if (minigames[0].body as BusStation != null)
-                    (minigames[0].body as BusStation).RemoveMinigame(minigames[0]);
-                else if (minigames[0].body as CargoCenter != null)
-                    (minigames[0].body as CargoCenter).RemoveMinigame(minigames[0]);
+                else if (minigames[0].body as Dynamic.BusStation != null)
+                    (minigames[0].body as Dynamic.BusStation).RemoveMinigame(minigames[0]);
+                else if (minigames[0].body as Dynamic.CargoCenter != null)
+                    (minigames[0].body as Dynamic.CargoCenter).RemoveMinigame(minigames[0]);
                 else
                     world.RemoveMinigame(minigames[0]);
                 minigames.RemoveAt(0);

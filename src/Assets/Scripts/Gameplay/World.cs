@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 using Airport2015.Data;
 using Airport2015.Data.XML;
-using Airport2015.Visuals.Shaders;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;

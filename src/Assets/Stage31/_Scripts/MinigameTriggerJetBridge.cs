@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Minigame;
-using Airport2015.Gameplay.Minigame.Receivers;
 
 namespace Airport2015.Gameplay
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Airport2015.Network;
 
 namespace Airport2015.Gameplay.Audio {
 public class BGM : Sound

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Airport2015.Network;
 
 namespace Airport2015.Gameplay.Audio {
 public class Manager : B2Base 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Airport2015.Network;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Minigame;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Airport2015.Gameplay;
-using InputBase;
 
 namespace Airport2015.Gameplay
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InputBase;
 
 namespace Airport2015.Gameplay
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using LitJson;
 using System.Collections.Generic;
 
-using Airport2015.TrafficSys;
 using Airport2015.Gameplay.Traffic;
 
 namespace Airport2015.Gameplay

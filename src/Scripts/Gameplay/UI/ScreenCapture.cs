@@ -1,8 +1,6 @@
 using System.Collections;
 using Airport2015;
 using Airport2015.Data;
-using Airport2015.Data.Containers;
-using Airport2015.Data.Flight;
 using UnityEngine;
 
 namespace Airport2015.Gameplay.UI

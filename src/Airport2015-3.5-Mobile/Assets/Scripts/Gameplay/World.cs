@@ -5,21 +5,16 @@ using System.Collections.Generic;
 using Airport2015;
 using Airport2015.Data;
 using Airport2015.Data.XML;
-using Airport2015.Data.Language;
 using Airport2015.Gameplay;
 using Airport2015.Gameplay.Mission;
-using Airport2015.Gameplay.Mission.Script;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Capture;
 using Airport2015.Gameplay.Visuals;
-using Airport2015.Gameplay.Visuals.Particle;
 using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.UI.Minimap;
 using Airport2015.Gameplay.Audio;
 
-using Platforms;
 
-using Sender.Gameplay.Missions;
 
 namespace Airport2015.Gameplay
 {

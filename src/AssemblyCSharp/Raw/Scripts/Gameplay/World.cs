@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Properties;
-using Airport2015.CommonScript;
 using UnityEngine;
 using Vehicle = Airport2015.Gameplay.Dynamic.Vehicle;
 

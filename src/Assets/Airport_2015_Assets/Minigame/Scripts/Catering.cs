@@ -5,7 +5,6 @@ using Airport2015.Gameplay;
 using Airport2015.Gameplay.Tutorial;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Dynamic;
-using Airport2015.Gameplay.Effect;
 using Airport2015.Gameplay.UI.Dialog;
 
 namespace Airport2015.Gameplay.Minigame

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Airport2015.Asset;
-using Airport2015.Property;
-using Airport2015.Render;
 using Airport2015.Gameplay;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;

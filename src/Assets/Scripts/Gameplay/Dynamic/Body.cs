@@ -1,5 +1,4 @@
 using UnityEngine;
-using Airport2015.Asset;
 using Airport2015.Gameplay;
 
 namespace Airport2015.Gameplay.Dynamic

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Airport2015.Data;
 using Airport2015.Gameplay.Dynamic;
-using PelneLio;
 using UnityEngine;
 
 namespace Airport2015.Gameplay.Mission

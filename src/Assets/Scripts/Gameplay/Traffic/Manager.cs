@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Airport2015.Data;
-using Airport2015.Debugs;
-using Airport2015.Process;
-using Airport2015.Gameplay.Effect;
-using Airport2015.Gameplay.UI.VirtualControl;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.UI.Minimap;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using InputBase;
 using UnityEngine;
 using Airport2015.Gameplay.Capture;
 using Airport2015.Gameplay.Mission;

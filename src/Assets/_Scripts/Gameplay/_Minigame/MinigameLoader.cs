@@ -1,4 +1,3 @@
-using InputBase;
 using UnityEngine;
 using Airport2015.Gameplay.Mission;
 using PolyNav;

@@ -1,14 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Airport2015.Data.Preferences;
+using static Airport2015.Data.Preferences;
 using Airport2015.Data.XML;
+using Manager = Airport2015.Data.XML.Manager;
 using Airport2015.Data;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Mission;
-using Airport2015.Gameplay.Dialog;
 using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.UI.Dialog;
-using Airport2015.Data.Achievement;
+using Type = Airport2015.Data.Achievement.Type;
 namespace Airport2015.Gameplay.Minigame
 {
 	public class Refuel : Base

@@ -25,14 +25,14 @@ namespace Airport2015.Gameplay.Minigame
 				switch(type)
 				{
 				case Vehicle.Type.CargoTransporter:
-					CargoTransporter	cargoTransporter	= vehicle as CargoTransporter;
-					cargoTransporter.dollies.ForEach(delegate(CargoDolly _dolly)
+					Dynamic.CargoTransporter	cargoTransporter	= vehicle as Dynamic.CargoTransporter;
+					cargoTransporter.dollies.ForEach(delegate(Dynamic.CargoDolly _dolly)
 					{
 						_dolly.sender.visible = visible;
 					});
 					break;
 				case Vehicle.Type.ElectricityTransporter:
-					ElectricityTransporter	electricityTransporter	= vehicle as ElectricityTransporter;
+					Dynamic.ElectricityTransporter	electricityTransporter	= vehicle as Dynamic.ElectricityTransporter;
 					electricityTransporter.dollies.ForEach(delegate(ElectricityDolly _dolly)
 					{
 						_dolly.sender.visible = visible;

@@ -3,7 +3,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using UnityEngine;
 using Airport2015.Properties;
-using Airport2015.Utility;
 using Airport2015.Gameplay;
 using Airport2015.Gameplay.Capture;
 using Airport2015.Gameplay.UI;
@@ -11,10 +10,7 @@ using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.AutoParts;
-using Airport2015.Gameplay.UI.Capture;
-using Airport2015.Gameplay.UI.Mission;
-using AlphaBot2;
-using IFacebook;
+using Airport2015.Gameplay.Capture;
 
 namespace Airport2015.Gameplay.Dynamic
 {

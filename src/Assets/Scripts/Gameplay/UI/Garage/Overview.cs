@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Airport2015.Data.Preferences;
 using Airport2015.Gameplay.Dynamic;
-using Airport2015.Gameplay.Management;
 using Airport2015.Gameplay.Tutorial;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 namespace Airport2015.Gameplay.UI
 {
-	using Airport2015.Data.API;
 	using Airport2015.Data.Preferences;
 	using Airport2015.Data.XML;
 	using Airport2015.Gameplay;
@@ -8,8 +7,6 @@ namespace Airport2015.Gameplay.UI
 	using Airport2015.Gameplay.Tutorial;
 	using Airport2015.Gameplay.UI.Garage;
 	using Airport2015.Properties;
-	using Airport2015.UI;
-	using Airport2015.UI.Garage;
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Airport2015.Data;
 using Airport2015.Data.XML;
+using Manager = Airport2015.Data.XML.Manager;
 using Airport2015.Gameplay;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Mission;

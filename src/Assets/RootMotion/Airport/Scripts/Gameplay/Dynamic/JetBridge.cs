@@ -6,7 +6,6 @@ using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.Tutorial;
 using Airport2015.Properties;
-using Airport2015.UI;
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Airport2015.Data.JSON;
 using Airport2015.Data.XML;
-using Airport2015.Data.XML.Serializable;
 
-using Airport2015.Environment;
-using Airport2015.Audio;
 
 using Global = Airport2015.Data.XML.Manager.Global;
 
