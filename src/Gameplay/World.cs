@@ -197,9 +197,9 @@ namespace Airport2015.Gameplay
 
 			this.cargoCenters.ForEach
 			(
-				delegate(CargoCenter _cargoCenter)
+				delegate(Dynamic.CargoCenter _cargoCenter)
 				{
-					Capsule.Base lCapsuleBase = _cargoCenter.FindCapsule();
+					Objects lCapsuleBase = _cargoCenter.FindCapsule();
 					
 					if(lCapsuleBase == null)
 						return;
@@ -220,7 +220,7 @@ namespace Airport2015.Gameplay
 
 			this.busStations.ForEach
 			(
-				delegate(BusStation _busStation)
+				delegate(Dynamic.BusStation _busStation)
 				{
 					if(_busStation == null)
 						return;
@@ -239,7 +239,7 @@ namespace Airport2015.Gameplay
 				}
 			);
 
-			lMatches.AddRange(minigames.FindAll(_mg => lVehicleTypes.Contains(_mg.type)));
+			lMatches.AddRange(allMinigames.FindAll(_mg => _mg.receiver != null && lVehicleTypes.Contains(_mg.receiver.type)));
 
 			Debug.Log("SetMinigameVisibles match count: " + lMatches.Count);
 

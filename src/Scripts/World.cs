@@ -123,7 +123,7 @@ namespace Airport2015.Gameplay
 			audioManager.Play("ui_result", null);
 		}
 		
-		private void FinishPopupCallback(){}
+		private void FinishPopupCallback(bool flag){}
 		
 		//--------------------------------------------------------
 		// On Game Pause

@@ -17,7 +17,7 @@ namespace Airport2015.Gameplay.UI
             get { return parent as Manager; }
         }
 
-        public Body minimap
+        public Minimap.Body minimap
         {
             get { return world.minimap; }
         }

@@ -60,7 +60,7 @@ namespace Airport2015.Gameplay.Minigame
 							XML.Manager.Global.localization["Popup_FollowmeFirst"],
 							5f, UI.Dialog.Message.EventType.Timer);
 
-						world.uiManager.AddDialogBox(UI.Dialog.Box.Alignment.Bottom, new List<UI.Dialog.Message>(){ msg });
+						world.uiManager.AddDialogBox(UI.Dialog.Box.Alignment.Center, new List<UI.Dialog.Message>(){ msg });
 						value = false;
 					}
 				}
@@ -69,10 +69,10 @@ namespace Airport2015.Gameplay.Minigame
 				Dynamic.CargoTransporter cargoTransporter = world.FindVehicle(Dynamic.Vehicle.Type.CargoTransporter) as Dynamic.CargoTransporter;
 				switch (operation.gate.purpose)
 				{							
-					case Mission.Gate.Purpose.Arrival:
+					case Gate.Purpose.Arrival:
 						break;
 
-					case Mission.Gate.Purpose.Departure:
+					case Gate.Purpose.Departure:
 						if (cargoTransporter.hasCargo == false)
 							value = false;
 					    break;
@@ -259,7 +259,7 @@ namespace Airport2015.Gameplay.Minigame
 
 			switch (operation.gate.purpose)
 			{
-				case Mission.Gate.Purpose.Arrival:
+				case Gate.Purpose.Arrival:
 					phase = Phase.ReceiveCargo;
 					iTween.MoveTo(cargoLoader.platform.cargo.gameObject, iTween.Hash(
 						"position", receiver.sender.position + new Vector3(0f, 0.1f, 0f),
@@ -270,7 +270,7 @@ namespace Airport2015.Gameplay.Minigame
 					));
 					break;
 
-				case Mission.Gate.Purpose.Departure:
+				case Gate.Purpose.Departure:
 					phase = Phase.DeliverCargo;
 					iTween.MoveTo(cargoDolly.cargo.gameObject, iTween.Hash(
 						"position", cargoLoader.platform.position,
@@ -290,12 +290,12 @@ namespace Airport2015.Gameplay.Minigame
 		{
 			string left = string.Empty;
 
-			if (operation.gate.purpose == Mission.Gate.Purpose.Arrival)
+			if (operation.gate.purpose == Gate.Purpose.Arrival)
 			{
 				left = string.Format(XML.Manager.Global.localization["InfoBox_CargoTransporter_Arrival"], operation.gate.id, operation.gate.id.Substring(0, 1));
 			}
 
-			if (operation.gate.purpose == Mission.Gate.Purpose.Departure)
+			if (operation.gate.purpose == Gate.Purpose.Departure)
 			{
 				left = string.Format(XML.Manager.Global.localization["InfoBox_CargoTransporter_Departure"], operation.gate.id.Substring(0, 1), operation.gate.id);
 			}

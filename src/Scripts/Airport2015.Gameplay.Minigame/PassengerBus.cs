@@ -1,7 +1,8 @@
 namespace Airport2015.Gameplay.Minigame {
-  using Airport2015.Data.Achievement;
-  using Airport2015.Data.Preferences;
+  using Type = Airport2015.Data.Achievement.Type;
+  using static Airport2015.Data.Preferences;
   using Airport2015.Data.XML;
+  using XML = Airport2015.Data.XML;
   using Airport2015.Gameplay.Dynamic;
   using Airport2015.Gameplay.Mission;
   using Airport2015.Gameplay.UI;

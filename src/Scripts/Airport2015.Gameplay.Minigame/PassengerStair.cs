@@ -1,5 +1,6 @@
 namespace Airport2015.Gameplay.Minigame {
   using Airport2015.Data;
+  using XML = Airport2015.Data.XML;
   using Airport2015.Gameplay.Dynamic;
   using Airport2015.Gameplay.Mission;
   using Airport2015.Gameplay.UI;

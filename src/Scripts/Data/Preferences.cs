@@ -5,6 +5,8 @@ using Airport2015.Properties;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Mission = Airport2015.Gameplay.Mission;
+using Vehicle = Airport2015.Gameplay.Dynamic.Vehicle;
 
 namespace Airport2015.Data
 {

@@ -4,7 +4,7 @@ using Airport2015.Gameplay.Visuals;
 
 namespace Airport2015.Gameplay
 {
-    public class Human : MonoBehaviour
+    public class Human : B2Base
     {
         public enum Action { None, ElectricityPickup, ElectricityPlugIn }
 
@@ -31,6 +31,7 @@ namespace Airport2015.Gameplay
         public CarBase carBase;
 
         public AirplaneBackup airplane;
+        public Dynamic.Vehicle vehicle;
 
         public CarEleDolly eleDolly;
 

@@ -84,7 +84,7 @@ namespace Airport2015.Gameplay {
         public Dynamic.Garage garage;
 
         // Human
-        public Dynamic.Human human;
+        public Human human;
 
         // Boxes
         public LoadingBox loadingBox;
@@ -332,6 +332,18 @@ namespace Airport2015.Gameplay {
             return this.minigames.Find(minigame => {
                 return minigame.taskType == type;
             });
+        }
+
+        // Every minigame: the world's own and those of the airplanes, vehicles, cargo centres and bus stations
+        public List<Minigame.Base> allMinigames {
+            get {
+                List<Minigame.Base> all = new List<Minigame.Base>(this.minigames);
+                this.airplanes.ForEach(airplane => all.AddRange(airplane.minigames));
+                this.vehicles.ForEach(vehicle => all.AddRange(vehicle.minigames));
+                this.cargoCenters.ForEach(cargoCenter => all.AddRange(cargoCenter.minigames));
+                this.busStations.ForEach(busStation => all.AddRange(busStation.minigames));
+                return all;
+            }
         }
 
         public string coinSign {

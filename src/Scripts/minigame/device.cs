@@ -5,6 +5,7 @@ using UnityEngine;
 
 using Airport2015.Data;
 using Airport2015.Data.XML;
+using Manager = Airport2015.Data.XML.Manager;
 using Airport2015.Gameplay.Audio;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Mission;
@@ -79,7 +80,7 @@ namespace Airport2015.Gameplay.Minigame {
 						5.0f,
 						global::Airport2015.Gameplay.UI.Dialog.Message.EventType.Timer);
 
-						world.uiManager.AddDialogBox(global::Airport2015.Gameplay.UI.Dialog.Box.Alignment.BottomLeft, new List<global::Airport2015.Gameplay.UI.Dialog.Message>() {
+						world.uiManager.AddDialogBox(global::Airport2015.Gameplay.UI.Dialog.Box.Alignment.Left, new List<global::Airport2015.Gameplay.UI.Dialog.Message>() {
 						message
 					});
 

@@ -6,8 +6,8 @@ namespace UnityEngine {
   public class Renderer : Component {
     public bool enabled { get; set; } = true;
 
-    // One material shared by `material` and `sharedMaterial` (nothing is drawn, so no per-renderer copy is made).
-    public Material sharedMaterial { get; set; }
+    // One material shared by `material` and `sharedMaterial` (nothing is drawn, so no per-renderer copy is made); a default one to begin with.
+    public Material sharedMaterial { get; set; } = new Material ((Shader)null);
 
     public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 

@@ -16,5 +16,7 @@ namespace UnityEngine {
     public AudioSource audio { get { return GetComponent<AudioSource> (); } }
 
     public Animation animation { get { return GetComponent<Animation> (); } }
+
+    public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem> (); } }
   }
 }

@@ -64,7 +64,7 @@ namespace Airport2015.Gameplay
 
 		public override void MachineUpdate()
 		{
-			if (m_MinigameBus.m_Status >= MinigameStatus.DRIVING_START || m_Autoback)
+			if (m_MinigameBus.m_Status >= MinigameStatus.CONNECTED || m_Autoback)
 			{
 				return;
 			}

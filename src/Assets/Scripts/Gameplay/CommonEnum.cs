@@ -313,7 +313,8 @@ namespace Airport2015.Gameplay
         Wiper,
         Horn,
         IndicatorLeft,
-        IndicatorRight
+        IndicatorRight,
+        Throttle, SteeringWheel, AnalogController, ShootLeft, ShootRight
     }
 
     public enum KeyType

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Airport2015.Gameplay.Dynamic;
-using Airport2015.Gameplay.Traffic.Manager;
+using static Airport2015.Gameplay.Traffic.Manager;
 
 namespace Airport2015.Gameplay
 {

@@ -375,7 +375,7 @@ namespace Airport2015.Gameplay {
             types.ForEach ((Vehicle.Type _vehicleType) => {
                 RespawnVehicle(_vehicleType);
             });
-            jetBridges.ForEach ((JetBridge _jetBridge) => {
+            jetBridges.ForEach ((Dynamic.JetBridge _jetBridge) => {
                 _jetBridge.Reset();
             });
             uiManager.warningBox.ResetAll();
@@ -434,13 +434,13 @@ namespace Airport2015.Gameplay {
             }
             if (IsInputOnDown(1) == true) {
                 inputPhase = InputPhase.Down;
-                lastInputPosition = GetInputPosition();
+                lastInputPosition = GetInputPosition(false);
             }
         }
 
         public void OnDown () {
-            Vector3 deltaDelta = GetInputPosition() - lastInputPosition;
-            lastInputPosition = GetInputPosition();
+            Vector3 deltaDelta = GetInputPosition(false) - lastInputPosition;
+            lastInputPosition = GetInputPosition(false);
             if (Vector3.Distance(Vector3.zero, deltaDelta) >= 2.0f) {
                 inputPhase = InputPhase.Drag;
             }
@@ -451,8 +451,8 @@ namespace Airport2015.Gameplay {
         }
 
         public void OnDrag () {
-            Vector3 deltaDelta = GetInputPosition() - lastInputPosition;
-            lastInputPosition = GetInputPosition();
+            Vector3 deltaDelta = GetInputPosition(false) - lastInputPosition;
+            lastInputPosition = GetInputPosition(false);
             deltaDelta = MultipleScreens.Rescale(deltaDelta);
             b2Camera.Pitch(deltaDelta.y * 0.1f);
             b2Camera.Yaw(deltaDelta.x * 0.1f);
@@ -609,7 +609,7 @@ namespace Airport2015.Gameplay {
                 vehicle.driver.throttle = 0.0f;
                 minimap.FindMark(vehicle.gameObject).image.sprite = Resources.Load<Sprite>("UI/Minimap/minimap_player_n");
                 minimap.BringMarkToBack(minimap.FindMark(vehicle.gameObject));
-                Deice deice = vehicle as Deice;
+                Dynamic.Deice deice = vehicle as Dynamic.Deice;
                 if (deice.gun != null) {
                     deice.gun.emit = false;
                 }

@@ -150,6 +150,7 @@ namespace Airport2015.Gameplay
 		public override void MainAwake()
 		{
 			base.MainAwake();
+			world = World.Global;
 
 			// Setting
 			m_KeepActive = true;

@@ -241,7 +241,7 @@ namespace Airport2015.Gameplay
                 return;
             }
 
-            if ((int)World.CurrDriver.m_CarState == (int)CarDriver.State.IN_CAR)
+            if ((int)World.CurrDriver.m_CarState == (int)CarDriver.State.NORMAL)
             {
                 m_BG.m_Visible = true;
                 
@@ -421,7 +421,7 @@ namespace Airport2015.Gameplay
         {
             m_Left.SetToggle(driver.m_LampLeft.m_IndicateOn);
             m_Right.SetToggle(driver.m_LampRight.m_IndicateOn);
-            m_Wiper.SetToggle(driver.wiper == null ? false : driver.wiper.active);
+            m_Wiper.SetToggle(driver.wiper == null ? false : driver.wiper.status == AutoParts.Wiper.Status.On);
             m_Light.SetToggle(driver.m_LampHead.m_LightOn);
             if (driver.m_Horn)
             {

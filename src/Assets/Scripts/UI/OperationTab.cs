@@ -374,7 +374,7 @@ namespace Airport2015.Gameplay.UI
 				status = Status.Up;
 					if (screenRect.Contains (mousePos)) {
 					world.audioManager.Play("open_tasklist");
-					taskDropdown.status = taskDropdown.status == TaskDropdown.Status.Up ? TaskDropdown.Status.Down : TaskDropdown.Status.Up;
+					taskDropdown.status = taskDropdown.status == TaskDropdown.Status.Open ? TaskDropdown.Status.Closed : TaskDropdown.Status.Open;
 									
 					if (isCallback) {
 						Debug.Log ("SendMessage (" + name + ") -> " + callback + " (parameter: " + label + ") (" + callbackObj.name + ")");

@@ -174,7 +174,7 @@ namespace Airport2015.Gameplay
             if (destabilize)
             {
                 CarDriver driver = GetDriver();
-                if (driver.m_CarState == CarDriver.State.IDLE)
+                if (driver.m_CarState == CarDriver.State.NORMAL)
                 {
                     m_Status = MinigameStatus.WAITING_CONNECT;
                     driver.m_MinigameCam = null;

@@ -107,7 +107,7 @@ public class PushbackLink : MonoBehaviour
 		float delta = Mathf.DeltaAngle (airplaneObj.transform.eulerAngles.y, pushbackObj.transform.eulerAngles.y);
 		float sign = -Mathf.Sign (delta);
 		
-		float hor = InputManager.DrivingHorizontal;
+		float hor = InputBase.InputManager.DrivingHorizontal;
 		float conversation = Mathf.Sign(driver.m_CarBase.m_Speed * -(int)driver.m_CarBase.m_MovingDirection);
 		float wheelAngle = (hor == 0f) ? 0f : Mathf.Sign(conversation) * Mathf.Sign(hor);
 		if (Mathf.Abs (delta) >= 90f) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 using System.Collections.Generic;
 using Airport2015.Gameplay.Dynamic;
 

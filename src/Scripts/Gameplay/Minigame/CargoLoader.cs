@@ -8,13 +8,14 @@ using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.UI.Dialog;
-using Airport2015.Gameplay.UI.InfoBox;
 using Airport2015.Data;
 using Airport2015.Data.XML; 
 using XMLManager = Airport2015.Data.XML.Manager;
 
 namespace Airport2015.Gameplay.Minigame
 {
+    using Cargo = Airport2015.Gameplay.AutoParts.Cargo;
+    using CargoCenter = Airport2015.Gameplay.Dynamic.CargoCenter;
     public class CargoLoader : Base
     {
         #region Public Variable
@@ -94,7 +95,7 @@ namespace Airport2015.Gameplay.Minigame
 
                         messages.Add(message);
 
-                        world.uiManager.AddDialogBox(Box.Alignment.C, messages);
+                        world.uiManager.AddDialogBox(Box.Alignment.Center, messages);
 
                         value = false;
                     }

@@ -56,9 +56,9 @@ namespace Airport2015.Gameplay.Mission {
 				//適用條件:移到主畫面且挑戰任務沒有其他倒數
 				if (world.phase == World.Phase.LevelMap) {
 					if (world.missionManager.missions.TrueForAll(_mission => _mission.type == Type.Instance && _mission.counter == -1)) {
-						world.uiManager.AddPopupBox(PopupBox.Type.YesNo, Manager.Global.localization["Refresh_Title"],
-							                             new GUIContent(Manager.Global.localization["Refresh_Content"]), new string[] {
-								Manager.Global.localization["Popup_Cancel"], Manager.Global.localization["Popup_Confirm"]
+						world.uiManager.AddPopupBox(PopupBox.Type.YesNo, Data.XML.Manager.Global.localization["Refresh_Title"],
+							                             new GUIContent(Data.XML.Manager.Global.localization["Refresh_Content"]), new string[] {
+								Data.XML.Manager.Global.localization["Popup_Cancel"], Data.XML.Manager.Global.localization["Popup_Confirm"]
 							}, world.gameObject, "OnRefreshPopupClick");
 					}
 				}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Airport2015;
 using Airport2015.Data;
-using Airport2015.Data.Preferences;
 using UnityEngine;
 
 namespace Airport2015.Gameplay.UI

@@ -31,7 +31,7 @@ namespace Airport2015.Gameplay
             }
 
             base.ReachDestination();
-            Manager.Global.Across(vehicle, lastSpotId);
+            Traffic.Manager.Global.Across(vehicle, lastSpotId);
         }
 
     }

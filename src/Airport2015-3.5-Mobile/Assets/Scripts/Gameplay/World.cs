@@ -12,6 +12,7 @@ using Airport2015.Gameplay.Capture;
 using Airport2015.Gameplay.Visuals;
 using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.UI.Minimap;
+using AnalogController = Airport2015.Gameplay.UI.AnalogController;
 using Airport2015.Gameplay.Audio;
 
 
@@ -141,7 +142,7 @@ namespace Airport2015.Gameplay
 			b2Camera.pitch = 0;
 			b2Camera.distanceRange = new B2Range(0, 0);
 			b2Camera.distance = 0;
-			b2Camera.Focus(human.firstPersonAnchor.gameObject, false, true);
+			b2Camera.Focus(human.lookAt.gameObject, false, true);
 		}
 		
 		public void ChangeControl(CarType _type)
@@ -379,8 +380,8 @@ namespace Airport2015.Gameplay
 		private IEnumerator AddGameplaySounds() {
 			yield return new WaitForSeconds(1);
 			audioManager.Play("world_environment", null, true, 128);
-			switch(mission==null?Weather.Type.Sun:(Weather.Type)mission.weatherType){
-				case Weather.Type.Sun:
+			switch(mission==null?Weather.Type.None:(Weather.Type)mission.weatherType){
+				case Weather.Type.None:
 					break;
 				case Weather.Type.Rain:
 					audioManager.Play("world_rain", null, true, 128);

@@ -26,7 +26,7 @@ namespace Airport2015.Gameplay
     		{
 				if (g_InputBase == null)
     			{
-					new GameObject("InputManager");
+					g_InputBase = (InputBase)new GameObject("InputManager").AddComponent(CurrInputPlatform == InputPlatform.SMARTPHONE ? typeof(InputPhone) : typeof(InputKeyboard));
     			}
     			return g_InputBase;
     		}

@@ -485,7 +485,7 @@ namespace Airport2015.Gameplay
 			switch (platform)
 			{
 				case Platform.Mobile:
-				case Platform.Desktop:
+				case Platform.PC:
 				default:
 					{
 						switch (_vehicleType)

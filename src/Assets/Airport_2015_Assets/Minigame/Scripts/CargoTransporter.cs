@@ -50,7 +50,7 @@ namespace Airport2015.Gameplay.Minigame
                 {
                     Message message = new Message(Message.Emotion.Gentle, Data.XML.Manager.Global.localization["Popup_FollowmeFirst"],
                     5f, Message.EventType.Timer);
-                    world.uiManager.AddDialogBox(Box.Alignment.Bottom, new System.Collections.Generic.List<Message>() { message });
+                    world.uiManager.AddDialogBox(Box.Alignment.Center, new System.Collections.Generic.List<Message>() { message });
                     value = false;
                 }
                 Dynamic.CargoTransporter cargoTransporter = world.FindVehicle(Vehicle.Type.CargoTransporter) as Dynamic.CargoTransporter;
@@ -128,7 +128,7 @@ namespace Airport2015.Gameplay.Minigame
                     visible = false;
                     receiver.visible = false;
 
-                    foreach (CargoCenter cargoCenter in world.cargoCenters)
+                    foreach (Dynamic.CargoCenter cargoCenter in world.cargoCenters)
                     {
                         world.trash.Add(cargoCenter);
                     }
@@ -232,7 +232,7 @@ namespace Airport2015.Gameplay.Minigame
             if (World.time < nextFinish) { return; }
 
             world.uiManager.RemovePopupBoxes(gameObject as GameObject);
-            foreach (CargoDolly cargoDolly in cargoTransporter.dollies)
+            foreach (Dynamic.CargoDolly cargoDolly in cargoTransporter.dollies)
             {
                 if (!cargoDolly.hasCargo) { continue; }
                 cargoDolly.RemoveCargo();

@@ -69,7 +69,7 @@ namespace Airport2015.Gameplay.Minigame
                 {
                     Message message = new Message(Message.Emotion.Gentle, Data.XML.Manager.Global.localization["Popup_FollowmeFirst"],
                    5f, Message.EventType.Timer);
-                    world.uiManager.AddDialogBox(Box.Alignment.Bottom, new System.Collections.Generic.List<Message>() { message });
+                    world.uiManager.AddDialogBox(Box.Alignment.Center, new System.Collections.Generic.List<Message>() { message });
                     value = false;
                 }
                 _visible = value;

@@ -26,7 +26,7 @@ namespace Airport2015.Gameplay
 
 		//wiper
 		public CarWiper m_Wiper;
-		public Wiper wiper;
+		public AutoParts.Wiper wiper;
 		public GameObject m_WiperGlassLeftObj;
 		public GameObject m_WiperGlassRightObj;
 	
@@ -172,7 +172,7 @@ namespace Airport2015.Gameplay
 			}
 			
 			GameObject wiperGlass = childWiper.gameObject;
-			wiper = wiperGlass.AddComponent<Wiper>();
+			wiper = wiperGlass.AddComponent<AutoParts.Wiper>();
 			wiper.Init();
 		}
 		
@@ -341,7 +341,7 @@ namespace Airport2015.Gameplay
 			{
 				if (wiper != null)
 				{
-					wiper.Switch();
+					wiper.status = wiper.status == AutoParts.Wiper.Status.On ? AutoParts.Wiper.Status.Off : AutoParts.Wiper.Status.On;
 				}
 			}
 			

@@ -3,8 +3,6 @@ using Airport2015.Gameplay;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Visuals;
 using Airport2015.Gameplay.UI;
-using com.doozy.common.extension;
-using com.doozy.common.io;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

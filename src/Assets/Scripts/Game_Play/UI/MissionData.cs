@@ -33,7 +33,7 @@ namespace Airport2015.Gameplay {
 		{
 			get 
 			{
-				if (m_UnlockType == UnlockType.DEFAULT) {
+				if (m_UnlockType == UnlockType.NONE) {
 				
 					return true;
 

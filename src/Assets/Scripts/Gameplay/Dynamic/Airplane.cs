@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using Airport2015.Gameplay;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
@@ -124,6 +125,13 @@ namespace Airport2015.Gameplay.Dynamic
 			base.RemoveMinigame(_minigame);
 		}
 
+		// The minigames that these vehicles come to meet
+		public List<Objects> FindObjects(List<Vehicle.Type> _vehicleTypes)
+		{
+			return minigames.FindAll(_minigame => _minigame.receiver != null && _vehicleTypes.Contains(_minigame.receiver.type))
+				.ConvertAll(_minigame => new Objects(_minigame));
+		}
+
 		#region add minigames
 
 		protected void AddPushback(Vector3 localPosition, Vector3 localRotation)
@@ -135,7 +143,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localEulerAngles = localRotation;
 			go.transform.localScale = Vector3.one;
 
-			Pushback pushback = go.AddComponent<Pushback>();
+			Minigame.Pushback pushback = go.AddComponent<Minigame.Pushback>();
 			pushback.world = world;
 			pushback.body = this;
 			pushback.operation = this.operation;
@@ -153,7 +161,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localEulerAngles = localRotation;
 			go.transform.localScale = Vector3.one;
 
-			JetBridge b = go.AddComponent<JetBridge>();
+			Minigame.JetBridge b = go.AddComponent<Minigame.JetBridge>();
 			b.world = world;
 			b.body = this;
 			b.operation = this.operation;
@@ -172,7 +180,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localScale = Vector3.one;
             
 
-			CargoLoader loader = go.AddComponent<CargoLoader>();
+			Minigame.CargoLoader loader = go.AddComponent<Minigame.CargoLoader>();
 			loader.world = world;
 			loader.body = this;
 			loader.operation = this.operation;
@@ -190,7 +198,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localEulerAngles = localRotation;
 			go.transform.localScale = Vector3.one;
 
-			CargoTransporter transporter = go.AddComponent<CargoTransporter>();
+			Minigame.CargoTransporter transporter = go.AddComponent<Minigame.CargoTransporter>();
 			transporter.world = world;
 			transporter.body = this;
 			transporter.operation = this.operation;
@@ -209,7 +217,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localScale = Vector3.one;
 
 
-			Refuel r = go.AddComponent<Refuel>();
+			Minigame.Refuel r = go.AddComponent<Minigame.Refuel>();
 			r.world = world;
 			r.body = this;
 			r.operation = this.operation;
@@ -228,7 +236,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localScale = Vector3.one;
 
 
-			Deice d = go.AddComponent<Deice>();
+			Minigame.Deice d = go.AddComponent<Minigame.Deice>();
 			d.world = world;
 			d.body = this;
 			d.operation = this.operation;
@@ -246,7 +254,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localEulerAngles = localRotation;
 			go.transform.localScale = Vector3.one;
 
-			Catering c = go.AddComponent<Catering>();
+			Minigame.Catering c = go.AddComponent<Minigame.Catering>();
 			c.world = world;
 			c.body = this;
 			c.operation = this.operation;
@@ -265,7 +273,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localScale = Vector3.one;
 
 
-			FollowMe f = go.AddComponent<FollowMe>();
+			Minigame.FollowMe f = go.AddComponent<Minigame.FollowMe>();
 			f.world = world;
 			f.body = this;
 			f.operation = this.operation;
@@ -283,7 +291,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localEulerAngles = localRotation;
 			go.transform.localScale = Vector3.one;
 
-			PassengerStair passengerstair = go.AddComponent<PassengerStair>();
+			Minigame.PassengerStair passengerstair = go.AddComponent<Minigame.PassengerStair>();
 			passengerstair.world = world;
 			passengerstair.body = this;
 			passengerstair.operation = this.operation;
@@ -301,7 +309,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localEulerAngles = localRotation;
 			go.transform.localScale = Vector3.one;
 
-			PassengerBus bus = go.AddComponent<PassengerBus>();
+			Minigame.PassengerBus bus = go.AddComponent<Minigame.PassengerBus>();
 			bus.world = world;
 			bus.body = this;
 			bus.operation = this.operation;
@@ -321,7 +329,7 @@ namespace Airport2015.Gameplay.Dynamic
 			go.transform.localScale = Vector3.one;
 
 
-			ElectricityTransporter t = go.AddComponent<ElectricityTransporter>();
+			Minigame.ElectricityTransporter t = go.AddComponent<Minigame.ElectricityTransporter>();
 			t.world = world;
 			t.body = this;
 			t.operation = this.operation;

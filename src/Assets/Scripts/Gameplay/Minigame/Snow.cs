@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Airport2015.Data;
+using XML = Airport2015.Data.XML;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.UI.Dialog;
@@ -293,7 +294,7 @@ namespace Airport2015.Gameplay.Minigame {
 			if(world.vehicle == null) return;
 			if(world.vehicle.type != Vehicle.Type.SnowBroom) return;
 
-			float sweep = (snowBroom.status == Vehicle.Status.Idle ? 0 : 1);
+			float sweep = (snowBroom.status == Vehicle.Status.Normal ? 0 : 1);
 			float step = sweep;
 			step = Mathf.Clamp(step, 0, 1);
 			

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Airport2015.Data;
+using XML = Airport2015.Data.XML;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.UI.Minimap;
 
@@ -631,7 +632,7 @@ namespace Airport2015.Gameplay.Traffic
 			SpotNpc spot = gameObject.AddComponent<SpotNpc>();
 			spot.Init();
 			spot.id = _id;
-			spot.type = int.Parse(_id) <= 133 ? Spot.Type.Land : Spot.Type.Ocean;
+			spot.type = int.Parse(_id) <= 133 ? Spot.Type.Land : Spot.Type.Air;
 			spot.position = _position;
 			spot.rotation = _rotation;
 			spot.localScale = Vector3.one;

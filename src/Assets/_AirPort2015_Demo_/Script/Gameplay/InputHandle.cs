@@ -299,7 +299,7 @@ namespace Airport2015.Gameplay{
 				break;
 			}
 
-			m_KeyUp[(int)KeyType.STABILIZE] = (m_Stabilize.State == MTGuiState.RELEASED);
+			m_KeyUp[(int)KeyType.SPACE] = (m_Stabilize.State == MTGuiState.RELEASED);
 			m_PercentageVertical.Value = GameMain_Demo.FinishPercentage;
 		}
 		
@@ -614,7 +614,7 @@ namespace Airport2015.Gameplay{
 			}
 			else
 			{
-				return m_KeyActive[(int)KeyType.SNOW_FIRE_1] | m_KeyActive[(int)KeyType.SNOW_FIRE_2];
+				return m_KeyActive[(int)KeyType.FIRE_1] | m_KeyActive[(int)KeyType.FIRE_2];
 			}
 			
 		}

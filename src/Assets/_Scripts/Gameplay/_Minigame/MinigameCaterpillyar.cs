@@ -1,8 +1,8 @@
 using System.Collections.Generic;
+using static Airport2015.Gameplay.InputBase;
 using UnityEngine;
 using Airport2015.Gameplay.Capture;
 using Airport2015.Gameplay.Mission;
-using PolyNav;
 
 namespace Airport2015.Gameplay
 {

@@ -1,6 +1,7 @@
+using static Airport2015.Gameplay.InputBase;
 using UnityEngine;
 using Airport2015.Gameplay.Mission;
-using PolyNav;
+using Airport2015.Gameplay.Dynamic;
 
 namespace Airport2015.Gameplay
 {
@@ -116,7 +117,7 @@ namespace Airport2015.Gameplay
 			
 			if (InputManager.StabilizeClicked)
 			{
-				jetBridge.status = JetBridge.Status.Stabilize;
+				jetBridge.status = JetBridge.Status.Stabilized;
 				Connected();
 			}
 		}

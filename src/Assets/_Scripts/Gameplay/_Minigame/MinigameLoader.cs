@@ -1,6 +1,5 @@
 using UnityEngine;
 using Airport2015.Gameplay.Mission;
-using PolyNav;
 
 namespace Airport2015.Gameplay
 {

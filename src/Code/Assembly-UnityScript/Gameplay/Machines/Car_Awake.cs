@@ -42,7 +42,7 @@ namespace Airport2015.Gameplay {
 			this.FindLookAt();
 			this.FindDriver();
 			this.FindWindow();//BEFORE AddComponent
-			if(this.m_CarType != CarType.BASE) {
+			if(this.m_CarType != CarType.NONE) {
 				this.AddComponent();
 			}
 		}
@@ -57,7 +57,7 @@ namespace Airport2015.Gameplay {
 			this.FindLookAt();
 			this.FindDriver();
 			this.FindWindow();//BEFORE AddComponent
-			if(this.m_CarType != CarType.BASE) {
+			if(this.m_CarType != CarType.NONE) {
 				this.AddComponent();
 			}
 		}

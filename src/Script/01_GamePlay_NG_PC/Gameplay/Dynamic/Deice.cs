@@ -1,6 +1,7 @@
 using UnityEngine;
 using Airport2015.Data;
 using Airport2015.Properties;
+using Transform = UnityEngine.Transform;
 using Airport2015.Gameplay.AutoParts;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Minigame;
@@ -189,7 +190,7 @@ namespace Airport2015.Gameplay.Dynamic
 				return;
 			}
 			
-			if (!world.b2Input.GetKeyUp(B2Input.Key.Stabilize)) {
+			if (!world.b2Input.GetKeyUp(Key.Stabilize)) {
 				return;
 			}
 			
@@ -214,7 +215,7 @@ namespace Airport2015.Gameplay.Dynamic
 				return;
 			}
 			
-			if (!world.b2Input.GetKeyUp(B2Input.Key.Stabilize)) {
+			if (!world.b2Input.GetKeyUp(Key.Stabilize)) {
 				return;
 			}
 			

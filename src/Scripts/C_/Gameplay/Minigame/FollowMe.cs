@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Airport2015.Data.Preferences;
+using Airport2015.Data;
 using Airport2015.Gameplay.UI.Dialog;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Data.XML;
+using Manager = Airport2015.Data.XML.Manager;
 using Airport2015.Gameplay.Mission;
 
 namespace Airport2015.Gameplay.Minigame
 {
+    using SpotFollow = Airport2015.Gameplay.Dynamic.SpotFollow;
     public class FollowMe : Base
     {
         public enum Phase

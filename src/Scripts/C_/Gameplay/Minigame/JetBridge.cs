@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Airport2015.Data.Preferences;
+using Airport2015.Data;
 using Airport2015.Gameplay.UI.Dialog;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Data.XML;
+using Manager = Airport2015.Data.XML.Manager;
 using Airport2015.Gameplay.Mission;
 
 namespace Airport2015.Gameplay.Minigame
@@ -47,7 +48,7 @@ namespace Airport2015.Gameplay.Minigame
 			set {
 				if(value && airplane!=null && airplane.isMarshalling) {
 					Message message = new Message(Message.Emotion.Gentle, Manager.Global.localization["Popup_FollowmeFirst"], 5.0f, Message.EventType.Timer);
-					world.uiManager.AddDialogBox(Box.Alignment.CenterDown, new List<Message>{ message });
+					world.uiManager.AddDialogBox(Box.Alignment.Center, new List<Message>{ message });
 					value = false;
 				}
 				_visible = value;

@@ -68,7 +68,7 @@ namespace Airport2015.Gameplay {
 			missionManager.Remove (_id);
 			missions.Remove (FindMission (_id));
 			RespawnVehicles ();
-			phase = mission == null ? Phase.SelectMission : Phase.PlayMission;
+			phase = mission == null ? Phase.LevelMap : Phase.Mission;
 			if (missions.Count > 0)
 				LockMissions (false);
 			missionManager.Refill ();
@@ -103,13 +103,13 @@ namespace Airport2015.Gameplay {
 							case Vehicle.Type.JetC550:
 							case Vehicle.Type.Jumbo737:
 								if (operation.HasTask (Mission.Task.Type.Passenger))
-									foreach (BusStation busStation in busStations) {
+									foreach (Dynamic.BusStation busStation in busStations) {
 										trash.Add (busStation);
 									}
 								break;
 						}
 						if (operation.HasTask (Mission.Task.Type.Cargo))
-							foreach (CargoCenter cargoCenter in cargoCenters) {
+							foreach (Dynamic.CargoCenter cargoCenter in cargoCenters) {
 								trash.Add (cargoCenter);
 							}
 						break;
@@ -132,7 +132,7 @@ namespace Airport2015.Gameplay {
 					break;
 			}
 			missions.Remove (FindMission (_id));
-			phase = mission == null ? Phase.SelectMission : Phase.PlayMission;
+			phase = mission == null ? Phase.LevelMap : Phase.Mission;
 			if (missions.Count > 0)
 				LockMissions (false);
 			missionManager.Refill ();

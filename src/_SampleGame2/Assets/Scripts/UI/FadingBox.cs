@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Airport2015.B2Transitions;
 using Airport2015.Gameplay;
+using WrapMode = Airport2015.B2Transitions.WrapMode;
 
 namespace Airport2015.Fading
 {

@@ -10,7 +10,6 @@ using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.AutoParts;
-using Airport2015.Gameplay.Capture;
 
 namespace Airport2015.Gameplay.Dynamic
 {

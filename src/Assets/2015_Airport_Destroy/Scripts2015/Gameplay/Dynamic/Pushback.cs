@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using UnityEngine;
+using Transform = UnityEngine.Transform;
 using Airport2015.Properties;
 using Airport2015.Gameplay;
 using Airport2015.Gameplay.Capture;
@@ -10,7 +11,6 @@ using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.AutoParts;
-using Airport2015.Gameplay.Capture;
 
 namespace Airport2015.Gameplay.Dynamic
 {
@@ -256,7 +256,7 @@ namespace Airport2015.Gameplay.Dynamic
             minigame.ResetFrontWheelGroupRotation();
         }
 
-        protected override void AddDriver(Driver propsDriver)
+        protected override void AddDriver(Properties.Driver propsDriver)
         {
             driver = gameObject.AddComponent<DriverPushback>();
             driver.world = world;

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using UnityEngine;
+using Transform = UnityEngine.Transform;
 using Airport2015.Properties;
 using Airport2015.Gameplay;
 using Airport2015.Gameplay.Capture;
@@ -9,7 +10,6 @@ using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.AutoParts;
-using Airport2015.Gameplay.Capture;
 
 namespace Airport2015.Gameplay.Dynamic
 {

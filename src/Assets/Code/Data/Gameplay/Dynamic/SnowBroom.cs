@@ -1,4 +1,5 @@
 using UnityEngine;
+using Transform = UnityEngine.Transform;
 using Airport2015.Gameplay.Audio;
 using Airport2015.Properties;
 using Airport2015.Gameplay.AutoParts;

@@ -343,13 +343,13 @@ namespace Airport2015.Gameplay.UI.Trophy
       style.alignment = TextAnchor.MiddleCenter;
       
       rect = new Rect((width / 4) * 1 - 100, height - 100, 200, 50);
-      AddButton("Career", rect, 0, new GUIContent(Manager.Global.localization["Hangar_GoToHangar"]), style, SpriteAlignment.Center);
+      AddButton("Career", rect, 0, new GUIContent(Data.XML.Manager.Global.localization["Hangar_GoToHangar"]), style, SpriteAlignment.Center);
             
       rect = new Rect((width / 4) * 2 - 100, height - 100, 200, 50);
-      AddButton("Back", rect, 0, new GUIContent(Manager.Global.localization["Hangar_Back"]), style, SpriteAlignment.Center);
+      AddButton("Back", rect, 0, new GUIContent(Data.XML.Manager.Global.localization["Hangar_Back"]), style, SpriteAlignment.Center);
             
       rect = new Rect((width / 4) * 3 - 100, height - 100, 200, 50);
-      AddButton("Shop", rect, 0, new GUIContent(Manager.Global.localization["Hangar_GoToShop"]), style, SpriteAlignment.Center);
+      AddButton("Shop", rect, 0, new GUIContent(Data.XML.Manager.Global.localization["Hangar_GoToShop"]), style, SpriteAlignment.Center);
     }
     
     public void AddButton(string label, Rect rect, float rotation, GUIContent content,
@@ -414,7 +414,7 @@ namespace Airport2015.Gameplay.UI.Trophy
                            captionRect.width, captionRect.height);
       rect = MultipleScreens.Rescale(rect);
       
-      string message = Manager.Global.localization["Trophy_Title"];
+      string message = Data.XML.Manager.Global.localization["Trophy_Title"];
       
       labelStyle.alignment = TextAnchor.UpperLeft;
       labelStyle.normal.textColor = Color.white;
@@ -438,7 +438,7 @@ namespace Airport2015.Gameplay.UI.Trophy
                       statusRect.width * 0.45f, statusRect.height * 0.4f);
       rect = MultipleScreens.Rescale(rect);
       
-      message = Manager.Global.localization["HangarOverview_CurrentTitle"] + Preferences.Global.GetCareerLevelName(Preferences.Global.careerLevel);
+      message = Data.XML.Manager.Global.localization["HangarOverview_CurrentTitle"] + Preferences.Global.GetCareerLevelName(Preferences.Global.careerLevel);
       
       labelStyle.normal.textColor = Color.white;
       labelStyle.fontSize = B2Font.Resize(rect, new GUIContent(message), labelStyle);
@@ -449,8 +449,8 @@ namespace Airport2015.Gameplay.UI.Trophy
                       statusRect.width * 0.45f, statusRect.height * 0.2f);
       rect = MultipleScreens.Rescale(rect);
       
-      message = Manager.Global.localization["HangarOverview_NextLevelExp"];
-      message += (Preferences.Global.isLevelMax) ? Manager.Global.localization["Result_LevelMax"] : ((Preferences.Global.nextLevelExp[Preferences.Global.careerLevel] - Preferences.Global.exp)).ToString();
+      message = Data.XML.Manager.Global.localization["HangarOverview_NextLevelExp"];
+      message += (Preferences.Global.isLevelMax) ? Data.XML.Manager.Global.localization["Result_LevelMax"] : ((Preferences.Global.nextLevelExp[Preferences.Global.careerLevel] - Preferences.Global.exp)).ToString();
       
       labelStyle.normal.textColor = Color.white;
       labelStyle.fontSize = B2Font.Resize(rect, new GUIContent(message), labelStyle);
@@ -461,7 +461,7 @@ namespace Airport2015.Gameplay.UI.Trophy
                       statusRect.width * 0.45f, statusRect.height * 0.2f);
       rect = MultipleScreens.Rescale(rect);
       
-      message = Manager.Global.localization["HangarOverview_CompletedMission"] + Preferences.Global.requiredCompletedCareerMission.ToString();
+      message = Data.XML.Manager.Global.localization["HangarOverview_CompletedMission"] + Preferences.Global.requiredCompletedCareerMission.ToString();
       
       labelStyle.normal.textColor = Color.white;
       labelStyle.fontSize = B2Font.Resize(rect, new GUIContent(message), labelStyle);
@@ -472,7 +472,7 @@ namespace Airport2015.Gameplay.UI.Trophy
                       statusRect.width * 0.45f, statusRect.height * 0.2f);
       rect = MultipleScreens.Rescale(rect);
       
-      message = Manager.Global.localization["HangarOverview_Cash"] + Preferences.Global.coin;
+      message = Data.XML.Manager.Global.localization["HangarOverview_Cash"] + Preferences.Global.coin;
       
       labelStyle.normal.textColor = Color.white;
       labelStyle.fontSize = B2Font.Resize(rect, new GUIContent(message), labelStyle);
@@ -494,7 +494,7 @@ namespace Airport2015.Gameplay.UI.Trophy
                       statusRect.width * 0.45f, statusRect.height * 0.4f);
       rect = MultipleScreens.Rescale(rect);
       
-      message = Manager.Global.localization["HangarOverview_VehicleCount"] + Preferences.Global.GetVehicleCount() + "/14";
+      message = Data.XML.Manager.Global.localization["HangarOverview_VehicleCount"] + Preferences.Global.GetVehicleCount() + "/14";
       
       labelStyle.normal.textColor = Color.white;
       labelStyle.fontSize = B2Font.Resize(rect, new GUIContent(message), labelStyle);
@@ -505,7 +505,7 @@ namespace Airport2015.Gameplay.UI.Trophy
                       statusRect.width * 0.45f, statusRect.height * 0.2f);
       rect = MultipleScreens.Rescale(rect);
       
-      message = Manager.Global.localization["HangarOverview_UpgradedLevel"] + Preferences.Global.GetVehicleTotalLevel() + "/70";
+      message = Data.XML.Manager.Global.localization["HangarOverview_UpgradedLevel"] + Preferences.Global.GetVehicleTotalLevel() + "/70";
       
       labelStyle.normal.textColor = Color.white;
       labelStyle.fontSize = B2Font.Resize(rect, new GUIContent(message), labelStyle);
@@ -524,7 +524,7 @@ namespace Airport2015.Gameplay.UI.Trophy
       Rect rect = new Rect(achievementCountRect);
       rect = MultipleScreens.Rescale(rect);
       
-      string message = Manager.Global.localization["Trophy_TrophyCount"] + Preferences.Global.GetAchievementCount().ToString() + "/" + Preferences.Global.achievements.Count.ToString();
+      string message = Data.XML.Manager.Global.localization["Trophy_TrophyCount"] + Preferences.Global.GetAchievementCount().ToString() + "/" + Preferences.Global.achievements.Count.ToString();
       
       labelStyle.normal.textColor = Color.white;
       labelStyle.fontSize = B2Font.Resize(rect, new GUIContent(message), labelStyle);
@@ -653,7 +653,7 @@ namespace Airport2015.Gameplay.UI.Trophy
     {
       Scroll(0.0f, false);
       
-      if (IsInputOnDown())
+      if (IsInputOnDown(0))
       {
         Debug.Log("OnDown");
         
@@ -681,7 +681,7 @@ namespace Airport2015.Gameplay.UI.Trophy
         scrollAlpha = 1.0f;
       }
       
-      if (IsInputOnUp())
+      if (IsInputOnUp(0))
       {
         Debug.Log("OnUp");
         
@@ -701,7 +701,7 @@ namespace Airport2015.Gameplay.UI.Trophy
       
       Scroll(diff.y);
       
-      if (IsInputOnUp())
+      if (IsInputOnUp(0))
       {
         Debug.Log("OnUp");
         

@@ -10,6 +10,7 @@ using Airport2015.Gameplay.Tutorial;
 using Airport2015.Gameplay.UI;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using SteeringWheel = Airport2015.Gameplay.AutoParts.SteeringWheel;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Airport2015.Data.Preferences;
+using static Airport2015.Data.Preferences;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Tutorial;
 using UnityEngine;
@@ -382,7 +382,7 @@ namespace Airport2015.Gameplay.UI.Garage
 			_rectTransform.pivot = new Vector2(0.5f, 0.5f);
 			_rectTransform.localEulerAngles = _localEulerAngles;
 
-			Button.ButtonClickedEvent _onClick = new Button.ButtonClickedEvent();
+			UnityEngine.UI.Button.ButtonClickedEvent _onClick = new UnityEngine.UI.Button.ButtonClickedEvent();
 			_onClick.AddListener (() => { this.OnButtonClicked( _vehicleType.ToString() ); });
 			VehicleBox _vehicleBox = (VehicleBox)_gameObj.AddComponent( typeof(VehicleBox) );
 			_vehicleBox.world = this.world;

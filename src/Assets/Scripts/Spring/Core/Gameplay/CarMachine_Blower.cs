@@ -87,7 +87,7 @@ namespace Airport2015.Gameplay
 				Transform trmArea = parsing.FindChild("FrontArea" + (i + 1), trmClear);
 				trmArea.localPosition = initPos[i];
 				AddAreaChild(trmArea, "Down", areaChildPosition, areaChildScale);
-				AddSnowCommunicator(trmArea);
+				AddSnowCommunicator(trmArea, MoveDirection.FORWARD);
 			}
 
 			Transform trmBackArea = parsing.FindChild("BackArea", trmClear);

@@ -1,6 +1,6 @@
 namespace Airport2015.Gameplay.UI
 {
-	using Airport2015.Data.Preferences;
+	using static Airport2015.Data.Preferences;
 	using Airport2015.Data.XML;
 	using Airport2015.Gameplay;
 	using Airport2015.Gameplay.Dynamic;
@@ -10,6 +10,7 @@ namespace Airport2015.Gameplay.UI
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;
+	using Vehicle = Airport2015.Gameplay.Dynamic.Vehicle;
 	
 	public class UpgradeBox : B2Base2D
 	{
@@ -513,19 +514,19 @@ namespace Airport2015.Gameplay.UI
 			{
 				GUI.enabled = !this.world.uiManager.hasPopup;
 				string careerLevelName = Global.GetCareerLevelName(Global.GetRequiredCareerLevel(this.vehicleType));
-				text = string.Format(Manager.Global.localization["Shop_Locked"], careerLevelName);
+				text = string.Format(Data.XML.Manager.Global.localization["Shop_Locked"], careerLevelName);
 				break;
 			}
 			case 0:
 				GUI.enabled = true;
-				text = Manager.Global.localization["Shop_Buy"];
+				text = Data.XML.Manager.Global.localization["Shop_Buy"];
 				break;
 			case 5:
 				GUI.enabled = false;
 				return;
 			default:
 				GUI.enabled = true;
-				text = Manager.Global.localization["Shop_OpenUpgrade"];
+				text = Data.XML.Manager.Global.localization["Shop_OpenUpgrade"];
 				break;
 			}
 			
@@ -574,7 +575,7 @@ namespace Airport2015.Gameplay.UI
 				return;
 			}
 			
-			string text = Manager.Global.localization["Shop_UpgradeConfirm"] + " " + base.world.coinSign + this.cost;
+			string text = Data.XML.Manager.Global.localization["Shop_UpgradeConfirm"] + " " + base.world.coinSign + this.cost;
 			Rect position = MultipleScreens.Rescale(this.confirmUpgradeRect, false);
 			this.buttonStyle.fontSize = B2Font.Resize(position, new GUIContent(text), this.buttonStyle, null);
 			if (GUI.Button(position, text, this.buttonStyle))
@@ -605,7 +606,7 @@ namespace Airport2015.Gameplay.UI
 				return;
 			}
 			
-			string text = Manager.Global.localization["Shop_UpgradeCancel"];
+			string text = Data.XML.Manager.Global.localization["Shop_UpgradeCancel"];
 			Rect position = MultipleScreens.Rescale(this.cancelUpgradeRect, false);
 			this.buttonStyle.fontSize = B2Font.Resize(position, new GUIContent(text), this.buttonStyle, null);
 			if (GUI.Button(position, text, this.buttonStyle))
@@ -703,7 +704,7 @@ namespace Airport2015.Gameplay.UI
 		
 		public void AddTitle()
 		{
-			this.title = Manager.Global.localization["Shop_Title"];
+			this.title = Data.XML.Manager.Global.localization["Shop_Title"];
 			this.titleRect = new Rect(this.bgRect.x + 20f, this.bgRect.y + 10f, this.bgRect.width - 40f, 50f);
 		}
 		
@@ -714,13 +715,13 @@ namespace Airport2015.Gameplay.UI
 		
 		public void AddSubTitle()
 		{
-			this.subTitle = Manager.Global.localization["Car_" + this.vehicleType.ToString()];
+			this.subTitle = Data.XML.Manager.Global.localization["Car_" + this.vehicleType.ToString()];
 			this.subTitleRect = new Rect(this.subBgRect.x + 40f, this.subBgRect.y + 20f, this.subBgRect.width - 80f, 50f);
 		}
 		
 		public void AddDescription()
 		{
-			this.description = Manager.Global.localization["Shop_Description_" + this.vehicleType.ToString()];
+			this.description = Data.XML.Manager.Global.localization["Shop_Description_" + this.vehicleType.ToString()];
 			this.descriptionRect = new Rect(this.subBgRect.x + 40f, this.subTitleRect.y + this.subTitleRect.height + 5f, this.subBgRect.width - 80f, 180f);
 		}
 		
@@ -736,7 +737,7 @@ namespace Airport2015.Gameplay.UI
 		{
 			this.profitContent = new GUIContent();
 			this.profitContent.image = (Texture2D)Resources.Load("UI/Garage/icon_money");
-			this.profitContent.text = Manager.Global.localization["Shop_Profit_Title"];
+			this.profitContent.text = Data.XML.Manager.Global.localization["Shop_Profit_Title"];
 			this.profitTitleRect = new Rect(this.subBgRect.x + 40f, this.horizontalLineRect.y + this.horizontalLineRect.height + 10f, this.subBgRect.width - 80f, 40f);
 		}
 		
@@ -761,7 +762,7 @@ namespace Airport2015.Gameplay.UI
 		{
 			this.speedContent = new GUIContent();
 			this.speedContent.image = (Texture2D)Resources.Load("UI/Shop/shop_icon_speed");
-			this.speedContent.text = Manager.Global.localization["Shop_Speed_Title"];
+			this.speedContent.text = Data.XML.Manager.Global.localization["Shop_Speed_Title"];
 			this.speedTitleRect = new Rect(this.subBgRect.x + 40f, this.profitBonusRect.y + this.profitBonusRect.height + 10f, this.subBgRect.width - 80f, 40f);
 		}
 		
@@ -824,9 +825,9 @@ namespace Airport2015.Gameplay.UI
 				{
 					int requiredCareerLevel = Global.GetRequiredCareerLevel(this.vehicleType);
 					string careerLevelName = Global.GetCareerLevelName(requiredCareerLevel);
-					this.world.uiManager.AddPopupBox(PopupBox.Type.Confirm, Manager.Global.localization["Popup_LockNote_Title"], new GUIContent(string.Format(Manager.Global.localization["Popup_LockNote_Content"], careerLevelName)), new string[]
+					this.world.uiManager.AddPopupBox(PopupBox.Type.Confirm, Data.XML.Manager.Global.localization["Popup_LockNote_Title"], new GUIContent(string.Format(Data.XML.Manager.Global.localization["Popup_LockNote_Content"], careerLevelName)), new string[]
 					{
-						Manager.Global.localization["Popup_OK"]
+						Data.XML.Manager.Global.localization["Popup_OK"]
 					}, null, string.Empty);
 				}
 				else
@@ -848,16 +849,16 @@ namespace Airport2015.Gameplay.UI
 						switch (this.world.platform)
 						{
 						case Platform.PC:
-							this.world.uiManager.AddPopupBox(PopupBox.Type.Confirm, Manager.Global.localization["Popup_NotEnoughMoney_Title"], new GUIContent(Manager.Global.localization["Popup_NotEnoughMoney_Content"]), new string[]
+							this.world.uiManager.AddPopupBox(PopupBox.Type.Confirm, Data.XML.Manager.Global.localization["Popup_NotEnoughMoney_Title"], new GUIContent(Data.XML.Manager.Global.localization["Popup_NotEnoughMoney_Content"]), new string[]
 							{
-								Manager.Global.localization["Popup_OK"]
+								Data.XML.Manager.Global.localization["Popup_OK"]
 							}, null, string.Empty);
 							break;
 						case Platform.Mobile:
-							this.world.uiManager.AddPopupBox(PopupBox.Type.YesNo, Manager.Global.localization["Popup_NotEnoughMoney_Title"], new GUIContent(Manager.Global.localization["Popup_NotEnoughMoney_Content"]), new string[]
+							this.world.uiManager.AddPopupBox(PopupBox.Type.YesNo, Data.XML.Manager.Global.localization["Popup_NotEnoughMoney_Title"], new GUIContent(Data.XML.Manager.Global.localization["Popup_NotEnoughMoney_Content"]), new string[]
 							{
-								Manager.Global.localization["Popup_Cancel"],
-								Manager.Global.localization["Coin_Shop"]
+								Data.XML.Manager.Global.localization["Popup_Cancel"],
+								Data.XML.Manager.Global.localization["Coin_Shop"]
 							}, base.gameObject, "OnIAPClick");
 							break;
 						}
@@ -882,7 +883,7 @@ namespace Airport2015.Gameplay.UI
 				Global.coin -= this.cost;
 				int num = Global.machineLevels[this.vehicleType.ToString()] + 1;
 				Global.SetMachineLevel(this.vehicleType.ToString(), num);
-				Manager.Global.WritePreferences(Global.id);
+				Data.XML.Manager.Global.WritePreferences(Global.id);
 				Vehicle vehicle = base.world.FindVehicle(this.vehicleType);
 				switch (this.vehicleType)
 				{

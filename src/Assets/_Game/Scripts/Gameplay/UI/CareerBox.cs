@@ -1,5 +1,5 @@
 using UnityEngine;
-using Airport2015.Data.Preferences;
+using static Airport2015.Data.Preferences;
 
 namespace Airport2015.Gameplay.UI
 {

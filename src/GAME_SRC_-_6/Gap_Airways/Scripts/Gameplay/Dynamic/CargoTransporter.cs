@@ -4,6 +4,7 @@ namespace Airport2015.Gameplay.Dynamic
     using System.Collections.Generic;
 
     using UnityEngine;
+    using Transform = UnityEngine.Transform;
 
     using Airport2015;
     using Airport2015.Data.XML;

@@ -6,13 +6,8 @@ namespace Airport2015.Gameplay.UI.Garage
     using System.Collections.Generic;
     using UnityEngine;
 
-    using Airport2015.Data.Preferences;
-    using Airport2015.Data.XML.Manager;
     using Airport2015.Gameplay.Dynamic;
     using Airport2015.Gameplay.Tutorial;
-
-    using Localization = Airport2015.Data.XML.Manager.Global;
-    using Preferences = Airport2015.Data.Preferences.Global;
 
 	public class Body : B2Base2D
 	{
@@ -27,10 +22,12 @@ namespace Airport2015.Gameplay.UI.Garage
         public GUIStyle labelStyle;
         
         #region `Propeties`
-        public Manager manager
+        public UI.Manager manager
         {
-            get { return (parent as Manager); }
+            get { return (parent as UI.Manager); }
         }
+        Airport2015.Data.XML.Manager Localization { get { return Airport2015.Data.XML.Manager.Global; } }
+        Airport2015.Data.Preferences Preferences { get { return Airport2015.Data.Preferences.Global; } }
         #endregion
 
         public override void Awake()

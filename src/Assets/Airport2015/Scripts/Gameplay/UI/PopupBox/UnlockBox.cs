@@ -1,4 +1,4 @@
-using Airport2015.Data.XML.Manager;
+using static Airport2015.Data.XML.Manager;
 using Airport2015.Gameplay.Dynamic;
 using Airport2015.Gameplay.Tutorial;
 using Airport2015.Gameplay.UI;
@@ -53,7 +53,7 @@ namespace Airport2015.Gameplay
 
 		public override void Init()
 		{
-			inputPhase = PopupBox.InputPhase.Up;
+			inputPhase = InputPhase.Up;
 			tweens = new List<string>
 			{
 				"FadeIn|FlyIn"

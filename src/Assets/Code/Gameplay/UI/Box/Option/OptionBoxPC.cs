@@ -1,8 +1,7 @@
 using UnityEngine;
-using TouchScript;
 
 using Airport2015.Data;
-using Airport2015.Data.XML.Manager;
+using static Airport2015.Data.XML.Manager;
 
 using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.UI.Dialog;

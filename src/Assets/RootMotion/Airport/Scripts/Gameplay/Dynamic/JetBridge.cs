@@ -8,6 +8,7 @@ using Airport2015.Gameplay.Tutorial;
 using Airport2015.Properties;
 using System.Collections;
 using UnityEngine;
+using Transform = UnityEngine.Transform;
 using System.Collections.Generic;
 
 namespace Airport2015.Gameplay.Dynamic
@@ -182,7 +183,7 @@ namespace Airport2015.Gameplay.Dynamic
 			Debug.Log( this.sender.name + " disconnected with " + receiver.name );
 			this.status = Status.Normal;
 			
-			receiver.minigame.status = ( receiver.minigame.status == Minigame.Status.Completed ? Minigame.Status.Completed_Disconnected : Minigame.Status.Disconnected );
+			receiver.minigame.status = ( receiver.minigame.status == Minigame.Status.Completed ? Minigame.Status.Completed : Minigame.Status.Standby );
 			this.sender.vertified    = false;
 			
 			receiver.tips.visible = true;

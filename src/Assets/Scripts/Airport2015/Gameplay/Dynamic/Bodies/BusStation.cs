@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
+using Base = Airport2015.Gameplay.Minigame.Base;
 using Airport2015.Gameplay.AutoParts;
 
 namespace Airport2015.Gameplay.Dynamic
@@ -18,6 +19,12 @@ namespace Airport2015.Gameplay.Dynamic
         public Operation operation;
 
         public BusStation() { }
+
+        // What the passenger bus comes to meet: the station's minigame
+        public Base sender
+        {
+            get { return FindMinigame(Vehicle.Type.PassengerBus); }
+        }
 
         public Base FindMinigame(Vehicle.Type type)
         {
@@ -103,7 +110,7 @@ namespace Airport2015.Gameplay.Dynamic
             gameObject.transform.localEulerAngles = localRotation;
             gameObject.transform.localScale = Vector3.one;
 
-            PassengerBus minigame = gameObject.AddComponent<PassengerBus>();
+            Minigame.PassengerBus minigame = gameObject.AddComponent<Minigame.PassengerBus>();
             minigame.world = world;
             minigame.body = this;
             minigame.operation = world.mission.FindOperation(Operation.Location.Terminal);

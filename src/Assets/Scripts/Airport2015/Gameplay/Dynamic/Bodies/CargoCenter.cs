@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.Minigame;
+using Base = Airport2015.Gameplay.Minigame.Base;
 using Airport2015.Gameplay.AutoParts;
 
 namespace Airport2015.Gameplay.Dynamic
@@ -32,6 +33,12 @@ namespace Airport2015.Gameplay.Dynamic
             {
                 return minigame.taskType == type;
             });
+        }
+        // The capsule the cargo transporter comes to meet: the centre's minigame
+        public Objects FindCapsule()
+        {
+            Base minigame = FindMinigame(Vehicle.Type.CargoTransporter);
+            return minigame == null ? null : new Objects(minigame);
         }
         public CargoTransporter cargoTransporter
         {

@@ -1,6 +1,8 @@
 using UnityEngine;
+using Transform = UnityEngine.Transform;
 using Airport2015.Properties;
 using Airport2015.Gameplay.Minigame;
+using Base = Airport2015.Gameplay.Minigame.Base;
 using Airport2015.Gameplay.Mission;
 using Airport2015.Gameplay.AutoParts;
 
@@ -144,7 +146,7 @@ namespace Airport2015.Gameplay.Dynamic
             world.uiManager.speedometer.visible = true;
         }
 
-        protected override void AddDriver(Driver propsDriver)
+        protected override void AddDriver(Properties.Driver propsDriver)
         {
             base.AddDriver(propsDriver);
         }

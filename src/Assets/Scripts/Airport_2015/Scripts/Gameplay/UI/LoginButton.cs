@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Airport2015.Data;
 using Airport2015.Data.XML;
-using Airport2015.Data.XML.Manager;
+using static Airport2015.Data.XML.Manager;
 
 namespace Airport2015.Gameplay.UI
 {

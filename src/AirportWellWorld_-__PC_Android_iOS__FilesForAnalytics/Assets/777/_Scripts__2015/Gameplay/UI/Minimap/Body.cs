@@ -5,6 +5,8 @@ using System.Collections.Generic;
 
 namespace Airport2015.Gameplay.UI.Minimap
 {
+	using Button = UnityEngine.UI.Button;
+
 	public class Body : B2Base2D
 	{
 		public Status			status;

@@ -6,6 +6,7 @@ namespace Airport2015.Gameplay.UI.Minimap
 	public class Mark : MonoBehaviour
 	{
 		public GameObject							obj;
+		public B2Base								item { get { return obj.GetComponent<B2Base>(); } }
 
 		public Sprite								sprite;
 		public Type									type;

@@ -1291,7 +1291,7 @@ namespace Airport2015.Gameplay.UI
 	                    {
 	                        Data.Preferences.Global.careerLevel++;
 	                        rankCaptionText.text = Data.XML.Manager.Global.localization["Result_PlayerInfo_Title"] + '\n' + Data.Preferences.Global.GetCareerLevelName(Data.Preferences.Global.careerLevel);
-	                        world.uiManager.particleSystem.Emit(Resources.Load("UI/Garage/icon_lvl") as Texture2D, new Vector3(rankCaptionText.rectTransform.anchoredPosition.x, -rankCaptionText.rectTransform.anchoredPosition.y), 1f, 2f, 1f);
+	                        world.uiManager.particleSystem.Emit(Resources.Load("UI/Garage/icon_lvl") as Texture2D, new Vector3(rankCaptionText.rectTransform.anchoredPosition.x, -rankCaptionText.rectTransform.anchoredPosition.y), 1f, 2f, 1f, 0f, 0f, false, Vector2.zero, 0f);
 	                    }
 	                    
 	                    requiredLevelUpExp = Data.Preferences.Global.nextLevelExp[Data.Preferences.Global.careerLevel] - currentExp;
@@ -1427,7 +1427,7 @@ namespace Airport2015.Gameplay.UI
 	        {
 		        Data.Preferences.Global.exp = currentExp;
                 Data.Preferences.Global.careerLevel++;
-                world.uiManager.particleSystem.Emit(Resources.Load("UI/Garage/icon_lvl") as Texture2D, new Vector3(rankCaptionText.rectTransform.anchoredPosition.x, -rankCaptionText.rectTransform.anchoredPosition.y), 1f, 2f, 1f);
+                world.uiManager.particleSystem.Emit(Resources.Load("UI/Garage/icon_lvl") as Texture2D, new Vector3(rankCaptionText.rectTransform.anchoredPosition.x, -rankCaptionText.rectTransform.anchoredPosition.y), 1f, 2f, 1f, 0f, 0f, false, Vector2.zero, 0f);
                 rankCaptionText.text = Data.XML.Manager.Global.localization["Result_PlayerInfo_Title"] + '\n' + Data.Preferences.Global.GetCareerLevelName(Data.Preferences.Global.careerLevel);
                 requiredLevelUpExp = Data.Preferences.Global.nextLevelExp[Data.Preferences.Global.careerLevel] - currentExp;
                 string text = Data.Preferences.Global.nextLevelExp[Data.Preferences.Global.careerLevel] == float.MaxValue ? Data.XML.Manager.Global.localization["Result_LevelMax"] : Data.XML.Manager.Global.localization["Result_Exp_Title"] + " " + Mathf.CeilToInt(requiredLevelUpExp);

@@ -1,5 +1,4 @@
 using Airport2015.Data;
-using Airport2015.Data.XML.Manager;
 using Airport2015.Gameplay.Mission;
 using System;
 using UnityEngine;

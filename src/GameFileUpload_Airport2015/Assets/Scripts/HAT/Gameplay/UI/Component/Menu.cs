@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Airport2015.Data.XML;
 
 
-using Global = Airport2015.Data.XML.Manager.Global;
+using static Airport2015.Data.XML.Manager;
 
 
 

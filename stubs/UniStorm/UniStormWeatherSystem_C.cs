@@ -1,0 +1,30 @@
+// Stand-in for UniStorm's weather system component (UniStormWeatherSystem_C): draws no sky or weather; it keeps the values set on it.
+using UnityEngine;
+
+public class UniStormWeatherSystem_C : MonoBehaviour {
+  // Time of day as a fraction of the day (0.5 = 12:00); startTimeNumber its quarter of the day.
+  public float startTime;
+  public int startTimeNumber;
+  public bool timeStopped;
+  public bool staticWeather;
+  public float cloudSpeed;
+  public float heavyCloudSpeed;
+  public int weatherForecaster;
+  public int temperature;
+  public float hourCounter;
+  public float dayCounter;
+  public float monthCounter;
+  public float yearCounter;
+
+  // Objects of the UniStorm prefab, set on it as in the inspector.
+  public GameObject rain;
+  public GameObject rainSound;
+  public GameObject windSound;
+  public GameObject windSnowSound;
+  public GameObject horizonObject;
+
+  // The hour follows the time of day.
+  void Update () {
+    hourCounter = Mathf.Floor (startTime * 24f);
+  }
+}
