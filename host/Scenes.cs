@@ -1,13 +1,16 @@
 // The scenes as Unity's scene files would hold them (the first commit has none): the host and the tests build them from here.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace Airport2015.Host {
   public static class Scenes {
-    // Starts the engine stand-in afresh: the Resources folder of the game, a data folder, the platform and language of the player.
+    // Starts the engine stand-in afresh: the Resources folder of the game, a data folder, the platform and language of the player;
+    // numbers are read and written as Unity's player does, whatever the machine's culture.
     public static void Start (string scene, string dataPath, RuntimePlatform platform, SystemLanguage language, int seed) {
+      CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
       Runtime.Reset ();
       Runtime.ResourcesPath = FindResources ();
       Application.platform = platform;
@@ -25,7 +28,7 @@ namespace Airport2015.Host {
       camera.AddComponent<Camera> ();
       camera.AddComponent<AudioListener> ();
       new GameObject ("EventSystem").AddComponent<EventSystem> ();
-      new GameObject ("Initialize").AddComponent ("Airport2015.Initialize");
+      new GameObject ("Initialize").AddComponent<Initialize> ();
     }
 
     static string FindResources () {

@@ -23,6 +23,14 @@ public class UniStormWeatherSystem_C : MonoBehaviour {
   public GameObject windSnowSound;
   public GameObject horizonObject;
 
+  // The links the UniStorm prefab holds in the inspector, which a placeholder prefab can't: its parts, found by name.
+  void Awake () {
+    rain = rain ?? transform.Find ("Rain")?.gameObject;
+    rainSound = rainSound ?? transform.root.Find ("WeatherSounds/RainSound")?.gameObject;
+    windSound = windSound ?? transform.root.Find ("WeatherSounds/WindRainSound")?.gameObject;
+    windSnowSound = windSnowSound ?? transform.root.Find ("WeatherSounds/WindSnowSound")?.gameObject;
+  }
+
   // The hour follows the time of day.
   void Update () {
     hourCounter = Mathf.Floor (startTime * 24f);

@@ -21,7 +21,8 @@
 // - components: class names, short ("BoxCollider", "Vehicle") or full ("Airport2015.Gameplay.Vehicle"), of the stand-in or of the game;
 //   each object has its Transform already. A name that no loaded class has is skipped with a warning.
 // - @ x,y,z: the local position (numbers with a dot); otherwise 0,0,0.
-// - flags: tag=<Tag>, layer=<number>, inactive (the object is inactive itself).
+// - flags: tag=<Tag>, layer=<number>, inactive (the object is inactive itself), anim=<state>,<state>... (the named states, of 1 s,
+//   of the object's Animation).
 // - blank lines and lines starting with # (after the indent) are skipped.
 // Example, A380.prefab:
 //   A380: Rigidbody
@@ -236,17 +237,6 @@ namespace UnityEngine {
           }
           gameObject.transform.localPosition = new Vector3 (xyz[0], xyz[1], xyz[2]);
         }
-        foreach (string flag in flags) {
-          if (flag == "inactive") {
-            gameObject.activeSelf = false;
-          } else if (flag.StartsWith ("tag=")) {
-            gameObject.tag = flag.Substring (4);
-          } else if (flag.StartsWith ("layer=") && int.TryParse (flag.Substring (6), out int layer)) {
-            gameObject.layer = layer;
-          } else {
-            throw new InvalidDataException (where + "unknown flag '" + flag + "' (tag=, layer=, inactive)");
-          }
-        }
         foreach (string name in components) {
           if (!componentTypes.TryGetValue (name, out Type type)) {
             componentTypes[name] = type = Runtime.FindType (name);
@@ -255,6 +245,21 @@ namespace UnityEngine {
             Debug.LogWarning (where + "no component class '" + name + "'; skipped.");
           } else if (type != typeof (Transform)) {
             gameObject.AddComponent (type);
+          }
+        }
+        foreach (string flag in flags) {
+          if (flag == "inactive") {
+            gameObject.activeSelf = false;
+          } else if (flag.StartsWith ("tag=")) {
+            gameObject.tag = flag.Substring (4);
+          } else if (flag.StartsWith ("layer=") && int.TryParse (flag.Substring (6), out int layer)) {
+            gameObject.layer = layer;
+          } else if (flag.StartsWith ("anim=") && gameObject.GetComponent<Animation> () != null) {
+            foreach (string state in flag.Substring (5).Split (',')) {
+              gameObject.GetComponent<Animation> ().AddClip (new AnimationClip { name = state, length = 1f }, state);
+            }
+          } else {
+            throw new InvalidDataException (where + "unknown flag '" + flag + "' (tag=, layer=, inactive, anim= on an Animation)");
           }
         }
       }

@@ -1,0 +1,1 @@
+placeholder shader Shaders/Unlit/Unlit-Normal
