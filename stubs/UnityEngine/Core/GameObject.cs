@@ -108,7 +108,15 @@ namespace UnityEngine {
 
     public Component GetComponent (string type) { return components.FirstOrDefault (c => !c.destroyed && c.GetType ().Name == type); }
 
-    public T[] GetComponents<T> () { return components.Where (c => !c.destroyed).OfType<T> ().ToArray (); }
+    public T[] GetComponents<T> () {
+      var found = new List<T> ();
+      foreach (Component component in components) {
+        if (!component.destroyed && component is T match) {
+          found.Add (match);
+        }
+      }
+      return found.ToArray ();
+    }
 
     public T GetComponentInChildren<T> () { return GetComponentsInChildren<T> ().FirstOrDefault (); }
 

@@ -126,12 +126,22 @@ namespace UnityEngine {
 
     static partial void EndGui ();
 
-    internal static IEnumerable<MonoBehaviour> ActiveBehaviours () {
-      return Scene.ToArray ().Where (g => g.activeInHierarchy).SelectMany (g => g.components.ToArray ()).OfType<MonoBehaviour> ().Where (b => !b.destroyed && b.enabled && b.awoken);
+    internal static List<MonoBehaviour> ActiveBehaviours () {
+      var found = new List<MonoBehaviour> ();
+      foreach (GameObject g in Scene.ToArray ()) {
+        if (g.activeInHierarchy) {
+          foreach (Component c in g.components.ToArray ()) {
+            if (c is MonoBehaviour b && !b.destroyed && b.enabled && b.awoken) {
+              found.Add (b);
+            }
+          }
+        }
+      }
+      return found;
     }
 
     static void StartPending () {
-      foreach (MonoBehaviour behaviour in ActiveBehaviours ().Where (b => !b.started).ToArray ()) {
+      foreach (MonoBehaviour behaviour in ActiveBehaviours ().Where (b => !b.started)) {
         if (!behaviour.started && behaviour.isActiveAndEnabled) {
           behaviour.started = true;
           if (Invoke (behaviour, "Start", null, out _) is IEnumerator routine) {
@@ -142,7 +152,7 @@ namespace UnityEngine {
     }
 
     static void Broadcast (string message) {
-      foreach (MonoBehaviour behaviour in ActiveBehaviours ().Where (b => b.started).ToArray ()) {
+      foreach (MonoBehaviour behaviour in ActiveBehaviours ().Where (b => b.started)) {
         if (behaviour.isActiveAndEnabled) {
           Call (behaviour, message, null);
         }

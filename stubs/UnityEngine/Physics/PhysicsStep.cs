@@ -41,9 +41,12 @@ namespace UnityEngine {
       Shape[] shapes = live.SelectMany (g => g.GetComponents<Collider> ()).Where (c => c.enabled)
         .Select (c => new Shape { collider = c, box = c.bounds, body = c.attachedRigidbody }).Where (s => s.body == null || s.body.detectCollisions).ToArray ();
       var now = new HashSet<(Collider, Collider, bool)> ();
-      foreach (Shape a in shapes.Where (s => s.body != null)) {
-        foreach (Shape b in shapes) {
-          if (b.body == a.body || (b.body != null && b.collider.instanceId < a.collider.instanceId) || !a.box.Intersects (b.box)
+      // Sweep along x: only boxes whose x ranges overlap are tested; a pair counts where one side has a body the other doesn't share.
+      Shape[] sorted = shapes.OrderBy (s => s.box.min.x).ToArray ();
+      for (int i = 0; i < sorted.Length; i++) {
+        for (int j = i + 1; j < sorted.Length && sorted[j].box.min.x <= sorted[i].box.max.x; j++) {
+          Shape a = sorted[i].body == null ? sorted[j] : sorted[i], b = sorted[i].body == null ? sorted[i] : sorted[j];
+          if (a.body == null || ReferenceEquals (b.body, a.body) || !a.box.Intersects (b.box)
             || Physics.ignoredLayers[a.collider.gameObject.layer, b.collider.gameObject.layer] || Physics.ignoredPairs.Contains ((a.collider, b.collider))) {
             continue;
           }
