@@ -1,4 +1,5 @@
 using Airport2015.Gameplay;
+using Object = UnityEngine.Object;
 using UnityEngine;
 using Xunit;
 
@@ -25,9 +26,15 @@ namespace Airport2015.Tests {
     [Fact]
     public void LanguageMinusTwoShowsThePickerAndItsButtonStartsTheWorld () {
       TestGame.Start (savedLanguage: -2);
-      TestGame.Run (1f);
+      TestGame.Run (2f);
       Assert.NotNull (TestGame.Find<LanguageBox> ());
-      Assert.Null (TestGame.Find<World> ());
+      Assert.Equal (World.Phase.None, World.Global.phase);
+      TestGame.Click (960, 365);
+      TestGame.Run (8f);
+      Assert.Equal (1, PlayerPrefs.GetInt ("Language"));
+      Assert.Equal (World.Phase.Menu, World.Global.phase);
+      Assert.True (TestGame.Shows ("Optionen"));
+      Assert.Single (Object.FindObjectsOfType (typeof (World)));
     }
   }
 }

@@ -19,6 +19,8 @@ namespace Airport2015.Tests {
 
     public static void Run (float seconds) { Program.RunFrames (seconds); }
 
+    public static void Click (float x, float y) { Program.Run (new[] { "click", x.ToString (), y.ToString () }, Application.platform != RuntimePlatform.WindowsPlayer); }
+
     public static T Find<T> () where T : Component { return (T)UnityEngine.Object.FindObjectOfType (typeof (T)); }
 
     public static bool Shows (string text) { return ScreenRecord.LastFrame.Any (item => item.text == text); }

@@ -24,8 +24,12 @@ namespace UnityEngine {
     // Ends the run (Application.Quit); the host reads it.
     public static bool QuitRequested { get; internal set; }
 
-    // Forgets every object and timer; the host and each test start from here.
+    // Forgets every object (references kept to them read as destroyed) and timer; the host and each test start from here.
     public static void Reset () {
+      foreach (GameObject g in Scene) {
+        g.destroyed = true;
+        g.components.ForEach (c => c.destroyed = true);
+      }
       Scene.Clear ();
       coroutines.Clear ();
       pendingDestroys.Clear ();

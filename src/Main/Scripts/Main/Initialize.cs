@@ -27,9 +27,8 @@ namespace Airport2015 {
     IEnumerator AddWorld (float _waitTime) {
       yield return new WaitForSeconds (_waitTime);
 
-      GameObject _worldObj = new GameObject ();
-      _worldObj.name = "World (" + _worldObj.GetHashCode () + ")";
-      world = _worldObj.AddComponent<Gameplay.World> ();
+      world = Gameplay.World.Global;
+      world.name = "World (" + world.gameObject.GetHashCode () + ")";
 
       world.Init ();
     }
