@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using Airport2015.Gameplay;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -18,6 +19,9 @@ namespace Airport2015.Host {
       Application.persistentDataPath = dataPath;
       UnityEngine.Random.InitState (seed);
       Runtime.RegisterScene ("World", BuildWorld);
+      Runtime.RegisterScene ("Demo", () => BuildDemo (typeof (GameMain_Demo)));
+      Runtime.RegisterScene ("Loading", BuildLoading);
+      Runtime.RegisterScene ("MarkSix", BuildMarkSix);
       Runtime.LoadScene (scene);
     }
 
@@ -29,6 +33,37 @@ namespace Airport2015.Host {
       camera.AddComponent<AudioListener> ();
       new GameObject ("EventSystem").AddComponent<EventSystem> ();
       new GameObject ("Initialize").AddComponent<Initialize> ();
+    }
+
+    // "Demo", the demo build's scene: a main camera, the snow plough the demo drives (its placeholder prefab with the old generation's
+    // car components, as the scene held them) and the start, GameMain_Demo, whose m_ControlCar the inspector gave; GameMain_Temp,
+    // the bare driving harness, can stand in its place (its Car is the same car).
+    public static void BuildDemo (Type start) {
+      var camera = new GameObject ("Main Camera");
+      camera.tag = "MainCamera";
+      camera.AddComponent<Camera> ();
+      camera.AddComponent<AudioListener> ();
+      var car = (GameObject)UnityEngine.Object.Instantiate (Resources.Load ("iOS/Prefabs/08SP"));
+      car.name = "08SP";
+      car.AddComponent<CarBase> ().m_CarType = CarType.SNOW_PLOW;
+      car.AddComponent<CarMachine_Plow> ();
+      var driver = car.AddComponent<CarDriver_Snow> ();
+      var main = new GameObject ("GameMain");
+      if (start == typeof (GameMain_Temp)) {
+        main.AddComponent<GameMain_Temp> ().Car = driver;
+      } else {
+        main.AddComponent<GameMain_Demo> ().m_ControlCar = car;
+      }
+    }
+
+    // "Loading", the demo's loading screen: Loading_Demo, which loads Loading_Demo.m_NextLevel.
+    static void BuildLoading () {
+      new GameObject ("Loading").AddComponent<Loading_Demo> ();
+    }
+
+    // "MarkSix": the object holding MarkSixGen, which prints its seven bets.
+    static void BuildMarkSix () {
+      new GameObject ("MarkSixGen").AddComponent<MarkSixGen> ();
     }
 
     static string FindResources () {

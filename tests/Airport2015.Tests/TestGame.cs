@@ -7,10 +7,10 @@ using UnityEngine;
 namespace Airport2015.Tests {
   // Starts the game as the host does, on a fresh data folder, and steps its frames.
   public static class TestGame {
-    public static string Start (RuntimePlatform platform = RuntimePlatform.WindowsPlayer, SystemLanguage language = SystemLanguage.English, int? savedLanguage = 0) {
+    public static string Start (RuntimePlatform platform = RuntimePlatform.WindowsPlayer, SystemLanguage language = SystemLanguage.English, int? savedLanguage = 0, string scene = "World") {
       string data = Path.Combine (Path.GetTempPath (), "airport2015-test-" + Guid.NewGuid ().ToString ("N"));
       Directory.CreateDirectory (data);
-      Scenes.Start ("World", data, platform, language, 1);
+      Scenes.Start (scene, data, platform, language, 1);
       if (savedLanguage.HasValue) {
         PlayerPrefs.SetInt ("Language", savedLanguage.Value);
       }

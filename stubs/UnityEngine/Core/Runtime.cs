@@ -47,15 +47,16 @@ namespace UnityEngine {
     // The scene builders play the part of Unity's scene files: Application.LoadLevel(name) runs the one registered under that name.
     public static void RegisterScene (string name, Action builder) { sceneBuilders[name] = builder; }
 
+    // A level that isn't registered is reported, as Unity does, and the loaded one stays.
     public static void LoadScene (string name) {
-      foreach (GameObject g in Scene.Where (g => g.transform.parent == null && !g.keepOnLoad).ToArray ()) {
-        g.DestroyNow ();
-      }
-      LoadedLevel = name;
       if (!sceneBuilders.TryGetValue (name, out Action builder)) {
         Debug.LogError ("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
         return;
       }
+      foreach (GameObject g in Scene.Where (g => g.transform.parent == null && !g.keepOnLoad).ToArray ()) {
+        g.DestroyNow ();
+      }
+      LoadedLevel = name;
       builder ();
       foreach (GameObject g in Scene.ToArray ()) {
         foreach (Component c in g.components.ToArray ()) {

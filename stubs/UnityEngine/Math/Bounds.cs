@@ -1,46 +1,40 @@
 // Stand-in for Unity's Bounds (UnityEngine): an axis-aligned box kept as centre and extents (half the size).
-namespace UnityEngine
-{
-	public struct Bounds
-	{
-		private Vector3 m_Center;
-		private Vector3 m_Extents;
+namespace UnityEngine {
+  public struct Bounds {
+    private Vector3 m_Center;
+    private Vector3 m_Extents;
 
-		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+    public Bounds (Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+    public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+    public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+    public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+    public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax (value, max); } }
+    public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax (min, value); } }
 
-		private void SetMinMax(Vector3 min, Vector3 max)
-		{
-			m_Extents = (max - min) * 0.5f;
-			m_Center = min + m_Extents;
-		}
+    private void SetMinMax (Vector3 min, Vector3 max) {
+      m_Extents = (max - min) * 0.5f;
+      m_Center = min + m_Extents;
+    }
 
-		// Grows the size by amount along every axis (shrinks when negative).
-		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
+    // Grows the size by amount along every axis (shrinks when negative).
+    public void Expand (float amount) { m_Extents += new Vector3 (amount, amount, amount) * 0.5f; }
 
-		public void Encapsulate(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			SetMinMax(new Vector3(Mathf.Min(lo.x, point.x), Mathf.Min(lo.y, point.y), Mathf.Min(lo.z, point.z)),
-				new Vector3(Mathf.Max(hi.x, point.x), Mathf.Max(hi.y, point.y), Mathf.Max(hi.z, point.z)));
-		}
+    public void Encapsulate (Vector3 point) {
+      Vector3 lo = min, hi = max;
+      SetMinMax (new Vector3 (Mathf.Min (lo.x, point.x), Mathf.Min (lo.y, point.y), Mathf.Min (lo.z, point.z)),
+        new Vector3 (Mathf.Max (hi.x, point.x), Mathf.Max (hi.y, point.y), Mathf.Max (hi.z, point.z)));
+    }
 
-		// Edges included.
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
+    // Edges included.
+    public bool Contains (Vector3 point) {
+      Vector3 lo = min, hi = max;
+      return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+    }
 
-		public bool Intersects(Bounds other)
-		{
-			Vector3 lo = min, hi = max, otherLo = other.min, otherHi = other.max;
-			return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
-		}
-	}
+    public bool Intersects (Bounds other) {
+      Vector3 lo = min, hi = max, otherLo = other.min, otherHi = other.max;
+      return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
+    }
+  }
 }

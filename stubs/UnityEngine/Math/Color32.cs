@@ -1,19 +1,17 @@
 // Stand-in for Unity's Color32 (UnityEngine): an RGBA colour of bytes, converting to and from Color.
-namespace UnityEngine
-{
-	public struct Color32
-	{
-		public byte r;
-		public byte g;
-		public byte b;
-		public byte a;
+namespace UnityEngine {
+  public struct Color32 {
+    public byte r;
+    public byte g;
+    public byte b;
+    public byte a;
 
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+    public Color32 (byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-		public static implicit operator Color32(Color c) { return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a)); }
-		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+    public static implicit operator Color32 (Color c) { return new Color32 (ToByte (c.r), ToByte (c.g), ToByte (c.b), ToByte (c.a)); }
+    public static implicit operator Color (Color32 c) { return new Color (c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
 
-		// Truncates, as Unity 4 and 5 do.
-		private static byte ToByte(float f) { return (byte)(Mathf.Clamp01(f) * 255f); }
-	}
+    // Truncates, as Unity 4 and 5 do.
+    private static byte ToByte (float f) { return (byte)(Mathf.Clamp01 (f) * 255f); }
+  }
 }

@@ -1,38 +1,36 @@
 // Stand-in for Unity's Rect (UnityEngine): a 2D rectangle by position and size, as GUI uses it (y grows downwards there).
-namespace UnityEngine
-{
-	public struct Rect
-	{
-		private float m_XMin;
-		private float m_YMin;
-		private float m_Width;
-		private float m_Height;
+namespace UnityEngine {
+  public struct Rect {
+    private float m_XMin;
+    private float m_YMin;
+    private float m_Width;
+    private float m_Height;
 
-		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
-		public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
+    public Rect (float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+    public Rect (Rect source) : this (source.x, source.y, source.width, source.height) { }
 
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
+    public static Rect MinMaxRect (float xmin, float ymin, float xmax, float ymax) { return new Rect (xmin, ymin, xmax - xmin, ymax - ymin); }
 
-		public float x { get { return m_XMin; } set { m_XMin = value; } }
-		public float y { get { return m_YMin; } set { m_YMin = value; } }
-		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
+    public float x { get { return m_XMin; } set { m_XMin = value; } }
+    public float y { get { return m_YMin; } set { m_YMin = value; } }
+    public override string ToString () { return string.Format (System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 
-		public float width { get { return m_Width; } set { m_Width = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
+    public float width { get { return m_Width; } set { m_Width = value; } }
+    public float height { get { return m_Height; } set { m_Height = value; } }
 
-		// Setting a min edge keeps the max edge where it is, and the other way round.
-		public float xMin { get { return m_XMin; } set { float max = xMax; m_XMin = value; m_Width = max - m_XMin; } }
-		public float yMin { get { return m_YMin; } set { float max = yMax; m_YMin = value; m_Height = max - m_YMin; } }
-		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
-		public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
+    // Setting a min edge keeps the max edge where it is, and the other way round.
+    public float xMin { get { return m_XMin; } set { float max = xMax; m_XMin = value; m_Width = max - m_XMin; } }
+    public float yMin { get { return m_YMin; } set { float max = yMax; m_YMin = value; m_Height = max - m_YMin; } }
+    public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
+    public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
 
-		public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } set { m_XMin = value.x; m_YMin = value.y; } }
-		public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
-		public Vector2 center { get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); } set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; } }
+    public Vector2 position { get { return new Vector2 (m_XMin, m_YMin); } set { m_XMin = value.x; m_YMin = value.y; } }
+    public Vector2 size { get { return new Vector2 (m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
+    public Vector2 center { get { return new Vector2 (m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); } set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; } }
 
-		// Min edges inclusive, max edges exclusive.
-		public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
+    // Min edges inclusive, max edges exclusive.
+    public bool Contains (Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
 
-		public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
-	}
+    public bool Contains (Vector3 point) { return Contains (new Vector2 (point.x, point.y)); }
+  }
 }

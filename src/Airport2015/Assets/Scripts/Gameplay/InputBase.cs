@@ -203,6 +203,8 @@ namespace Airport2015.Gameplay
 
         void Update()
         {
+            // the phases hold the input only where the World game has started (not in the demo's scenes)
+            if (World.Global.isGameInit)
             switch (World.Global.phase)
             {
                 case World.Phase.None:

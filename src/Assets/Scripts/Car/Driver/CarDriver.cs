@@ -97,6 +97,13 @@ namespace Airport2015.Gameplay
 		#region Init
 		public void Init()
 		{
+			// the World whose audio manager the car plays through (a scene without the World game starts it here)
+			world = World.Global;
+			if (world.audioManager == null)
+			{
+				world.AddAudioManager();
+			}
+
 			// find awake script
 			m_CarAwake = transform.GetComponent<CarAwake>();
 			if (m_CarAwake == null)

@@ -422,46 +422,46 @@ namespace Airport2015.Gameplay.UI.Garage
 			switch( _key )
 			{
 			case "Pushback":
-				this.garage.AddIndividual((int) Vehicle.Type.Pushback );
+				this.garage.AddIndividual( 12 );
 				goto case "Close";
 			case "JetBridge":
-				this.garage.AddIndividual((int) Vehicle.Type.JetBridge );
+				this.garage.AddIndividual( 1 );
 				goto case "Close";
 			case "CargoLoader":
-				this.garage.AddIndividual((int) Vehicle.Type.CargoLoader );
+				this.garage.AddIndividual( 9 );
 				goto case "Close";
 			case "CargoTransporter":
-				this.garage.AddIndividual((int) Vehicle.Type.CargoTransporter );
+				this.garage.AddIndividual( 10 );
 				goto case "Close";
 			case "Refuel":
-				this.garage.AddIndividual((int) Vehicle.Type.Refuel );
+				this.garage.AddIndividual( 2 );
 				goto case "Close";
 			case "Catering":
-				this.garage.AddIndividual((int) Vehicle.Type.Catering );
+				this.garage.AddIndividual( 0 );
 				goto case "Close";
 			case "Deice":
-				this.garage.AddIndividual((int) Vehicle.Type.Deice );
+				this.garage.AddIndividual( 11 );
 				goto case "Close";
 			case "SnowPlow":
-				this.garage.AddIndividual((int) Vehicle.Type.SnowPlow );
+				this.garage.AddIndividual( 13 );
 				goto case "Close";
 			case "SnowBlower":
-				this.garage.AddIndividual((int) Vehicle.Type.SnowBlower );
+				this.garage.AddIndividual( 8 );
 				goto case "Close";
 			case "SnowBroom":
-				this.garage.AddIndividual((int) Vehicle.Type.SnowBroom );
+				this.garage.AddIndividual( 3 );
 				goto case "Close";
 			case "PassengerStair":
-				this.garage.AddIndividual((int) Vehicle.Type.PassengerStair );
+				this.garage.AddIndividual( 7 );
 				goto case "Close";
 			case "PassengerBus":
-				this.garage.AddIndividual((int) Vehicle.Type.PassengerBus );
+				this.garage.AddIndividual( 6 );
 				goto case "Close";
 			case "ElectricityTransporter":
-				this.garage.AddIndividual((int) Vehicle.Type.ElectricityTransporter );
+				this.garage.AddIndividual( 5 );
 				goto case "Close";
 			case "FollowMe":
-				this.garage.AddIndividual((int) Vehicle.Type.FollowMe );
+				this.garage.AddIndividual( 4 );
 				goto case "Close";
 			case "Close":
 				this.garage.phase = Phase.Individual;

@@ -17,6 +17,7 @@ namespace Airport2015.Gameplay
 		public World world;
 
 		public virtual void Init() {
+			world = World.Global;
 			if (m_AnimateTrm) {
 				m_Animation = m_AnimateTrm.animation;
 			} else {

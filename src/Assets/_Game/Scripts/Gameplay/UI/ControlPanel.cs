@@ -25,6 +25,7 @@ namespace Airport2015.Gameplay.UI
 					if(!visible) return false;
 					break;
 				}
+				if(world.platform == Platform.PC) return false;
 				return true;
 			}
 		}

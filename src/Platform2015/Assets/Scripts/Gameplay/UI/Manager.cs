@@ -624,7 +624,7 @@ namespace Airport2015.Gameplay.UI {
 				value.OnUpdate();
 			}
 
-			popupBoxes.ForEach(
+			popupBoxes.ToList().ForEach(
 				delegate(PopupBox _popupBox) {
 					_popupBox.OnUpdate();
 				}
@@ -1591,7 +1591,8 @@ machineMenu.visible = false;
 			case "LevelMap": {
 				switch (world.phase) {
 				case World.Phase.LevelMap: {
-					break;
+					if (levelMap != null) break;
+					goto default;
 				}
 				case World.Phase.Garage: {
 					RemoveGarage();

@@ -43,7 +43,6 @@ namespace Airport2015.Gameplay.Dynamic
                     if (driver != null) driver.OnUpdate();
                     break;
                 case Status.Stabilized:
-                    OnStabilized();
                     if (driver != null) driver.OnUpdate();
                     break;
             }

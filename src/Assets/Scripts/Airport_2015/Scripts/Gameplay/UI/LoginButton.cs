@@ -262,7 +262,7 @@ namespace Airport2015.Gameplay.UI
 			}
 			bool enabled = GUI.enabled;
 			GUI.enabled = (this.playerId != this.defaultID && this.playerId != string.Empty);
-			GUI.enabled = !this.world.uiManager.hasPopup;
+			GUI.enabled &= !this.world.uiManager.hasPopup;
 			GUI.color = ((!GUI.enabled) ? new Color(0.5f, 0.5f, 0.5f, 2f) : new Color(1f, 1f, 1f, 2f));
 			if (GUI.Button(rect, this.tick, this.blankStyle))
 			{

@@ -283,7 +283,7 @@ namespace Airport2015.Gameplay.UI
 			button.content = content;
 			button.subContent = subContent;
 			button.menu = this;
-			button.pivot = SpriteAlignment.BottomRight;
+			button.pivot = SpriteAlignment.TopLeft;
 			button.size = new Vector2(340, 290);
 			button.position = new Vector2(14, 0);
 			button.style = new GUIStyle(buttonStyle);
@@ -314,7 +314,7 @@ namespace Airport2015.Gameplay.UI
 			
 			btn.position = position;
 			btn.size = new Vector2(340, 95);
-			btn.pivot = SpriteAlignment.BottomRight;
+			btn.pivot = SpriteAlignment.TopLeft;
 			btn.style = new GUIStyle(buttonStyle);
 			
 			btn.callback = "OnButtonClick";
