@@ -1,5 +1,5 @@
 // The start: does Unity's player's part for the game. Builds the scene, then reads commands (one a line) from standard input
-// or a file and runs frames of 1/60 s. Usage: host [--platform PC|Android|iPhone] [--data DIR] [--language L] [--seed N] [--screen WxH] [--scene World] [FILE]
+// or a file and runs frames of 1/60 s. Usage: host [--platform PC|Android|iPhone] [--data DIR] [--language L] [--seed N] [--screen WxH] [--scene World|Demo|MarkSix] [FILE]
 using System;
 using System.Globalization;
 using System.IO;

@@ -29,6 +29,7 @@ public class UniStormWeatherSystem_C : MonoBehaviour {
     rainSound = rainSound ?? transform.root.Find ("WeatherSounds/RainSound")?.gameObject;
     windSound = windSound ?? transform.root.Find ("WeatherSounds/WindRainSound")?.gameObject;
     windSnowSound = windSnowSound ?? transform.root.Find ("WeatherSounds/WindSnowSound")?.gameObject;
+    horizonObject = horizonObject ?? transform.Find ("Horizon")?.gameObject;
   }
 
   // The hour follows the time of day.

@@ -105,7 +105,7 @@ namespace UnityEngine {
     // Unity's built-in layers, then the project's own layers that the game names, from 8 up.
     static readonly string[] names = {
       "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-      "Player", "Npc", "Background", "Bound", "Ground", "Dolly", "RaycastMask", "DeiceParticle", "ParticleDetector", "PlayerCar"
+      "Player", "Npc", "Background", "Bound", "Ground", "Dolly", "RaycastMask", "DeiceParticle", "ParticleDetector", "PlayerCar", "Decoration"
     };
 
     public int value { get; set; }

@@ -57,6 +57,10 @@ namespace UnityEngine {
         }
       }
       foreach (var pair in Physics.contacts.Where (p => !now.Contains (p)).ToArray ()) {
+        // As in Unity, a collider disabled, deactivated or destroyed while touching sends no Exit.
+        if (Gone (pair.Item1) || Gone (pair.Item2)) {
+          continue;
+        }
         Notify (pair.Item1, pair.Item2, pair.Item3, "Exit");
         Notify (pair.Item2, pair.Item1, pair.Item3, "Exit");
       }
@@ -67,6 +71,8 @@ namespace UnityEngine {
       }
       Physics.contacts = now;
     }
+
+    static bool Gone (Collider collider) { return collider.destroyed || !collider.enabled || !collider.gameObject.activeInHierarchy; }
 
     // Tells the scripts on the collider's object, and on its body's object, about the other collider (a Collision when neither is a trigger).
     static void Notify (Collider self, Collider other, bool trigger, string phase) {

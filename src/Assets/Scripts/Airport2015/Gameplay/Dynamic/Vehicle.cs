@@ -632,9 +632,9 @@ namespace Airport2015.Gameplay.Dynamic
                 wiper.status = Wiper.Status.On;
             
             if (lamps.ContainsKey("Head"))
-                _speedometer.buttons["Lamp"].status = (lamps["Head"].status == Lamp.Status.Off ? Button.Status.Down : Button.Status.Up);
+                _speedometer.buttons["Lamp"].status = (lamps["Head"].status == Lamp.Status.Off ? Button.Status.Up : Button.Status.Down);
             if (wiper != null)
-                _speedometer.buttons["Wiper"].status = (wiper.status == Wiper.Status.Off ? Button.Status.Down : Button.Status.Up);
+                _speedometer.buttons["Wiper"].status = (wiper.status == Wiper.Status.Off ? Button.Status.Up : Button.Status.Down);
 
             driver.TurnOnEngine();
         }

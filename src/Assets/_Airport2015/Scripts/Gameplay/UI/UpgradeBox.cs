@@ -948,7 +948,7 @@ namespace Airport2015.Gameplay.UI
 			case "OK":
 			case "Yes":
 			case "Get it now":
-				this.world.uiManager.AddIAPBox();
+				this.world.uiManager.OnButtonClick("IAP");
 				this.world.audioManager.Play("positive_btn", null, false, 128);
 				break;
 			}
