@@ -95,6 +95,9 @@ namespace Airport2015.Host {
         case "mouse":
           Mouse (Number (command[1]), Number (command[2]), command[3] == "down", touch);
           break;
+        case "scroll":
+          Input.Scroll (Number (command[1]));
+          break;
         case "type":
           Input.Type (string.Join (" ", command.Skip (1)));
           break;

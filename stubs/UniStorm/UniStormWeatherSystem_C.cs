@@ -1,4 +1,4 @@
-// Stand-in for UniStorm's weather system component (UniStormWeatherSystem_C): draws no sky or weather; it keeps the values set on it.
+// Stand-in for UniStorm's weather system component (UniStormWeatherSystem_C): draws no sky or weather; it keeps the values set on it and logs them at its start.
 using UnityEngine;
 
 public class UniStormWeatherSystem_C : MonoBehaviour {
@@ -30,6 +30,12 @@ public class UniStormWeatherSystem_C : MonoBehaviour {
     windSound = windSound ?? transform.root.Find ("WeatherSounds/WindRainSound")?.gameObject;
     windSnowSound = windSnowSound ?? transform.root.Find ("WeatherSounds/WindSnowSound")?.gameObject;
     horizonObject = horizonObject ?? transform.Find ("Horizon")?.gameObject;
+  }
+
+  // It draws nothing, so it says in the log what weather and time of day it would show, as set on it before its first frame.
+  void Start () {
+    Debug.Log ("UniStorm: weather forecaster " + weatherForecaster + " (month " + monthCounter + ", day " + dayCounter + "), cloud speed " + cloudSpeed
+      + ", time of day " + Mathf.Floor (startTime * 24f) + ":00");
   }
 
   // The hour follows the time of day.

@@ -44,6 +44,7 @@ namespace Airport2015.Tests {
     static void LoadPlayer (string id) {
       TestGame.Click (BoxX, BoxY);
       TestGame.Run (0.5f);
+      Assert.True (TestGame.Shows (id));
       ClickOn (Login.buttons[id]);
       TestGame.Run (4f);
     }
@@ -69,6 +70,26 @@ namespace Airport2015.Tests {
       Assert.Equal (World.Phase.LevelMap, World.Global.phase);
       Assert.NotNull (UI.levelMap);
       Assert.Equal (new[] { "B1", "C2", "C3" }, World.Global.tutorialManager.steps.Select (step => step.id));
+    }
+
+    [Fact]
+    public void OnAPhoneTheNameIsTypedOnTheTouchKeyboard () {
+      string data = TestGame.Start (RuntimePlatform.Android);
+      TestGame.Run (8f);
+      TestGame.Click (BoxX, BoxY);
+      TestGame.Run (0.3f);
+      TestGame.Click (NameX, NameY);
+      TestGame.Run (0.3f);
+      Input.Type ("Ann");
+      Input.Press ("Return");
+      TestGame.Run (0.1f);
+      Input.Release ("Return");
+      TestGame.Run (1f);
+      ClickOn (UI.popupBoxes.Single ().buttons["Yes"]);
+      TestGame.Run (0.5f);
+
+      Assert.Contains ("<Preferences id=\"Ann\">", Saved (data));
+      Assert.Equal (World.Phase.LevelMap, World.Global.phase);
     }
 
     [Fact]

@@ -19,7 +19,8 @@
 // - indent: two spaces per level. The first line, not indented, is the root (the only line without indent); its name is replaced
 //   by the file's name, as in Unity. Any other line is a child of the nearest line above it with one level less.
 // - components: class names, short ("BoxCollider", "Vehicle") or full ("Airport2015.Gameplay.Vehicle"), of the stand-in or of the game;
-//   each object has its Transform already. A name that no loaded class has is skipped with a warning.
+//   each object has its Transform already. A name that no loaded class has is skipped with a warning. A component may be followed by
+//   values the prefab gives its plain properties, "(name=value name=value)", e.g. ParticleEmitter(emit=false).
 // - @ x,y,z: the local position (numbers with a dot); otherwise 0,0,0.
 // - flags: tag=<Tag>, layer=<number>, inactive (the object is inactive itself), anim=<state>,<state>... (the named states, of 1 s,
 //   of the object's Animation).
@@ -237,14 +238,23 @@ namespace UnityEngine {
           }
           gameObject.transform.localPosition = new Vector3 (xyz[0], xyz[1], xyz[2]);
         }
-        foreach (string name in components) {
+        foreach (string entry in components) {
+          string settings = entry.Contains ("(") ? entry.Substring (entry.IndexOf ('(') + 1).TrimEnd (')') : "", name = entry.Split ('(')[0].Trim ();
           if (!componentTypes.TryGetValue (name, out Type type)) {
             componentTypes[name] = type = Runtime.FindType (name);
           }
           if (type == null) {
             Debug.LogWarning (where + "no component class '" + name + "'; skipped.");
           } else if (type != typeof (Transform)) {
-            gameObject.AddComponent (type);
+            Component component = gameObject.AddComponent (type);
+            foreach (string setting in settings.Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
+              string[] pair = setting.Split ('=');
+              System.Reflection.PropertyInfo property = type.GetProperty (pair[0]);
+              if (property == null || pair.Length != 2) {
+                throw new InvalidDataException (where + "no property '" + setting + "' on " + name);
+              }
+              property.SetValue (component, System.Convert.ChangeType (pair[1], property.PropertyType, CultureInfo.InvariantCulture));
+            }
           }
         }
         foreach (string flag in flags) {

@@ -36,7 +36,7 @@ namespace UnityEngine {
 
     public int layer { get; set; }
 
-    public bool activeSelf { get { return selfActive; } internal set { selfActive = value; } }
+    public bool activeSelf { get { return selfActive; } internal set { selfActive = value; Runtime.Changed (); } }
 
     public bool activeInHierarchy { get { return !destroyed && selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -50,6 +50,7 @@ namespace UnityEngine {
       }
       bool wasActive = activeInHierarchy;
       selfActive = value;
+      Runtime.Changed ();
       if (!wasActive && activeInHierarchy) {
         Activate ();
       } else if (wasActive && !activeInHierarchy) {
@@ -170,6 +171,7 @@ namespace UnityEngine {
       transform.parentTransform?.children.Remove (transform);
       destroyed = true;
       Runtime.Scene.Remove (this);
+      Runtime.Changed ();
     }
 
     // Finds an active object by name, or by a path "a/b" from a root object.

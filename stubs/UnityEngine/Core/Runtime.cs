@@ -14,6 +14,7 @@ namespace UnityEngine {
     static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action> ();
     static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo> ();
     static float fixedTime;
+    static List<GameObject> activeObjects;
     static string levelToLoad;
 
     // The folder that plays the part of Unity's Resources folder.
@@ -31,6 +32,7 @@ namespace UnityEngine {
         g.components.ForEach (c => c.destroyed = true);
       }
       Scene.Clear ();
+      Changed ();
       coroutines.Clear ();
       pendingDestroys.Clear ();
       sceneBuilders.Clear ();
@@ -131,14 +133,37 @@ namespace UnityEngine {
 
     static partial void EndGui ();
 
+    // The objects active in the hierarchy, parents before their children: each root's active subtree, walked once.
+    // Kept until the scene changes (an object made, destroyed, (de)activated or moved in the hierarchy); never changed in place.
+    internal static List<GameObject> ActiveObjects () {
+      if (activeObjects == null) {
+        activeObjects = new List<GameObject> ();
+        foreach (GameObject g in Scene.ToArray ()) {
+          if (g.transform.parentTransform == null) {
+            AddActive (g, activeObjects);
+          }
+        }
+      }
+      return activeObjects;
+    }
+
+    internal static void Changed () { activeObjects = null; }
+
+    static void AddActive (GameObject g, List<GameObject> found) {
+      if (g.activeSelf && !g.destroyed) {
+        found.Add (g);
+        foreach (Transform child in g.transform.children.ToArray ()) {
+          AddActive (child.gameObject, found);
+        }
+      }
+    }
+
     internal static List<MonoBehaviour> ActiveBehaviours () {
       var found = new List<MonoBehaviour> ();
-      foreach (GameObject g in Scene.ToArray ()) {
-        if (g.activeInHierarchy) {
-          foreach (Component c in g.components.ToArray ()) {
-            if (c is MonoBehaviour b && !b.destroyed && b.enabled && b.awoken) {
-              found.Add (b);
-            }
+      foreach (GameObject g in ActiveObjects ()) {
+        foreach (Component c in g.components.ToArray ()) {
+          if (c is MonoBehaviour b && !b.destroyed && b.enabled && b.awoken) {
+            found.Add (b);
           }
         }
       }
@@ -164,7 +189,10 @@ namespace UnityEngine {
       }
     }
 
-    internal static void Register (GameObject gameObject) { Scene.Add (gameObject); }
+    internal static void Register (GameObject gameObject) {
+      Scene.Add (gameObject);
+      Changed ();
+    }
 
     internal static void Activated (Component component) {
       if (component.owner.asset || !component.owner.activeInHierarchy || component.destroyed) {

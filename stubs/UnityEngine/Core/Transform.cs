@@ -70,6 +70,7 @@ namespace UnityEngine {
       bool wasActive = gameObject.activeInHierarchy;
       parentTransform?.children.Remove (this);
       parentTransform = newParent;
+      Runtime.Changed ();
       newParent?.children.Add (this);
       if (worldPositionStays) {
         position = worldPosition;
@@ -89,6 +90,7 @@ namespace UnityEngine {
     public void SetAsLastSibling () { SetSiblingIndex (int.MaxValue); }
 
     public void SetSiblingIndex (int index) {
+      Runtime.Changed ();
       if (parentTransform != null) {
         parentTransform.children.Remove (this);
         parentTransform.children.Insert (Mathf.Min (index, parentTransform.children.Count), this);
@@ -205,6 +207,7 @@ namespace UnityEngine {
     // A RectTransform added to an object takes the place of its plain Transform, as in Unity.
     internal void ReplaceWith (Transform replacement) {
       replacement.parentTransform = parentTransform;
+      Runtime.Changed ();
       replacement.children = children;
       replacement.localPosition = localPosition;
       replacement.localRotation = localRotation;

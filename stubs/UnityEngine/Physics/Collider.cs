@@ -22,16 +22,16 @@ namespace UnityEngine {
     }
 
     // The box around the eight transformed corners of the shape's local box.
+    // The world box around the 8 transformed corners: the centre transformed, the extents through the matrix's absolute values.
     public Bounds bounds {
       get {
         Bounds local = LocalBox ();
-        Matrix4x4 toWorld = transform.localToWorldMatrix;
-        Vector3 c = local.center, e = local.extents;
-        var box = new Bounds (toWorld.MultiplyPoint3x4 (c - e), Vector3.zero);
-        for (int i = 1; i < 8; i++) {
-          box.Encapsulate (toWorld.MultiplyPoint3x4 (c + new Vector3 ((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
-        }
-        return box;
+        Matrix4x4 m = transform.localToWorldMatrix;
+        Vector3 e = local.extents;
+        var extents = new Vector3 (Mathf.Abs (m.m00) * e.x + Mathf.Abs (m.m01) * e.y + Mathf.Abs (m.m02) * e.z,
+          Mathf.Abs (m.m10) * e.x + Mathf.Abs (m.m11) * e.y + Mathf.Abs (m.m12) * e.z,
+          Mathf.Abs (m.m20) * e.x + Mathf.Abs (m.m21) * e.y + Mathf.Abs (m.m22) * e.z);
+        return new Bounds (m.MultiplyPoint3x4 (local.center), extents * 2f);
       }
     }
 

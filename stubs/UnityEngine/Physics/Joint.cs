@@ -1,5 +1,6 @@
 // Stand-in for Unity's ConfigurableJoint (UnityEngine): it keeps its connected body where it was, relative to the joint's body, when it was
-// connected: Locked axes stay there, Limited ones within their limits, Free ones go where the body's own motion takes them.
+// connected (its position with the anchors apart as they were, or, as in Unity, with them together when autoConfigureConnectedAnchor is off):
+// Locked axes stay there, Limited ones within their limits, Free ones go where the body's own motion takes them.
 // The joint's frame is its body's local axes (axis and secondaryAxis are kept only); drives and projection are kept only.
 namespace UnityEngine {
   [RequireComponent (typeof (Rigidbody))]
@@ -16,7 +17,7 @@ namespace UnityEngine {
         connected = value;
         if (value != null) {
           Quaternion inverse = Quaternion.Inverse (transform.rotation);
-          restOffset = inverse * (value.transform.TransformPoint (connectedAnchor) - transform.TransformPoint (anchor));
+          restOffset = autoConfigureConnectedAnchor ? inverse * (value.transform.TransformPoint (connectedAnchor) - transform.TransformPoint (anchor)) : Vector3.zero;
           restRotation = inverse * value.transform.rotation;
         }
       }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Physics queries and settings (UnityEngine): raycasts and sphere checks against the colliders' world boxes,
+// Stand-in for Unity's Physics queries and settings (UnityEngine): raycasts against the colliders' turned boxes, sphere checks against their world boxes,
 // collisions ignored by pair or by layer; RaycastHit, LayerMask, Collision and ContactPoint.
 using System;
 using System.Collections.Generic;
@@ -63,14 +63,28 @@ namespace UnityEngine {
     }
 
     internal static IEnumerable<Collider> Colliders (int layerMask) {
-      return Runtime.Scene.Where (g => (layerMask & 1 << g.layer) != 0 && g.activeInHierarchy).SelectMany (g => g.GetComponents<Collider> ()).Where (c => c.enabled);
+      var found = new List<Collider> ();
+      foreach (GameObject g in Runtime.ActiveObjects ()) {
+        if ((layerMask & 1 << g.layer) != 0) {
+          foreach (Component c in g.components) {
+            if (c is Collider collider && collider.enabled && !collider.destroyed) {
+              found.Add (collider);
+            }
+          }
+        }
+      }
+      return found;
     }
 
-    // The slab test of a ray against a collider's world box: the entry point and its distance.
+    // The slab test of a ray against a collider's box, turned as its transform is (as Unity tests it, not its world-aligned bounds):
+    // the entry point and its distance.
     internal static bool RayBox (Ray ray, Collider collider, float maxDistance, ref RaycastHit hit) {
-      Bounds box = collider.bounds;
-      float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z }, direction = { ray.direction.x, ray.direction.y, ray.direction.z };
-      float[] lo = { box.min.x, box.min.y, box.min.z }, hi = { box.max.x, box.max.y, box.max.z };
+      Bounds box = collider.LocalBox ();
+      Vector3 scale = collider.transform.lossyScale, half = Vector3.Scale (box.extents, new Vector3 (Math.Abs (scale.x), Math.Abs (scale.y), Math.Abs (scale.z)));
+      Quaternion inverse = Quaternion.Inverse (collider.transform.rotation);
+      Vector3 from = inverse * (ray.origin - collider.transform.TransformPoint (box.center)), along = inverse * ray.direction;
+      float[] origin = { from.x, from.y, from.z }, direction = { along.x, along.y, along.z };
+      float[] lo = { -half.x, -half.y, -half.z }, hi = { half.x, half.y, half.z };
       float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
       for (int i = 0; i < 3; i++) {
         if (direction[i] == 0f) {

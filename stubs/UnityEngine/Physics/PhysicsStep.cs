@@ -1,12 +1,13 @@
 // Stand-in for Unity's physics simulation (UnityEngine): each fixed step moves the bodies, holds the joints' connected bodies, then sends
-// OnTrigger/OnCollision Enter, Stay and Exit for the collider boxes that overlap. Not part of Unity's API: the frame loop calls it.
+// OnTrigger/OnCollision Enter, Stay and Exit for the collider boxes that overlap, and lets the emitting particle emitters collide.
+// Not part of Unity's API: the frame loop calls it.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
   public static partial class Runtime {
     static partial void PhysicsStep (float step) {
-      GameObject[] live = Scene.Where (g => g.activeInHierarchy).ToArray ();
+      GameObject[] live = ActiveObjects ().ToArray ();
       foreach (Rigidbody body in live.SelectMany (g => g.GetComponents<Rigidbody> ()).ToArray ()) {
         if (!body.destroyed && !body.isKinematic) {
           body.Step (step);
@@ -18,6 +19,9 @@ namespace UnityEngine {
         Hold (joint, joints, held);
       }
       Touch (live);
+      foreach (ParticleEmitter emitter in live.SelectMany (g => g.GetComponents<ParticleEmitter> ()).Where (e => e.emit).ToArray ()) {
+        emitter.Collide ();
+      }
     }
 
     // A chain is held from its first body on: the joints that carry this joint's body come first.
@@ -46,7 +50,7 @@ namespace UnityEngine {
       for (int i = 0; i < sorted.Length; i++) {
         for (int j = i + 1; j < sorted.Length && sorted[j].box.min.x <= sorted[i].box.max.x; j++) {
           Shape a = sorted[i].body == null ? sorted[j] : sorted[i], b = sorted[i].body == null ? sorted[i] : sorted[j];
-          if (a.body == null || ReferenceEquals (b.body, a.body) || !a.box.Intersects (b.box)
+          if (a.body == null || ReferenceEquals (b.body, a.body) || !a.box.Intersects (b.box) || !Oriented (a.collider, b.collider)
             || Physics.ignoredLayers[a.collider.gameObject.layer, b.collider.gameObject.layer] || Physics.ignoredPairs.Contains ((a.collider, b.collider))) {
             continue;
           }
@@ -70,6 +74,35 @@ namespace UnityEngine {
         Notify (pair.Item2, pair.Item1, pair.Item3, phase);
       }
       Physics.contacts = now;
+    }
+
+    // The boxes themselves, turned as their objects are, touch: no axis (a face normal or an edge cross) separates them, as in Unity;
+    // the world boxes around them, which overlap first, are wider where an object is turned.
+    static bool Oriented (Collider a, Collider b) {
+      Vector3[] ha = HalfEdges (a, out Vector3 ca), hb = HalfEdges (b, out Vector3 cb);
+      var axes = new List<Vector3> ();
+      for (int i = 0; i < 3; i++) {
+        axes.Add (Vector3.Cross (ha[i], ha[(i + 1) % 3]));
+        axes.Add (Vector3.Cross (hb[i], hb[(i + 1) % 3]));
+        for (int j = 0; j < 3; j++) {
+          axes.Add (Vector3.Cross (ha[i], hb[j]));
+        }
+      }
+      foreach (Vector3 axis in axes.Where (x => x.sqrMagnitude > 1e-12f).Select (x => x.normalized)) {
+        float ra = ha.Sum (h => Mathf.Abs (Vector3.Dot (h, axis))), rb = hb.Sum (h => Mathf.Abs (Vector3.Dot (h, axis)));
+        if (Mathf.Abs (Vector3.Dot (cb - ca, axis)) > ra + rb + 1e-4f) {
+          return false;
+        }
+      }
+      return true;
+    }
+
+    static Vector3[] HalfEdges (Collider collider, out Vector3 center) {
+      Bounds local = collider.LocalBox ();
+      Matrix4x4 toWorld = collider.transform.localToWorldMatrix;
+      center = toWorld.MultiplyPoint3x4 (local.center);
+      return new[] { toWorld.MultiplyVector (new Vector3 (local.extents.x, 0f, 0f)), toWorld.MultiplyVector (new Vector3 (0f, local.extents.y, 0f)),
+        toWorld.MultiplyVector (new Vector3 (0f, 0f, local.extents.z)) };
     }
 
     static bool Gone (Collider collider) { return collider.destroyed || !collider.enabled || !collider.gameObject.activeInHierarchy; }

@@ -1,4 +1,7 @@
-// Stand-in for Unity's particles (UnityEngine): the legacy ParticleEmitter and ParticleAnimator and the ParticleSystem keep their settings; no particle is simulated.
+// Stand-in for Unity's particles (UnityEngine): the legacy ParticleEmitter and ParticleAnimator and the ParticleSystem keep their settings; no particle is
+// drawn. A legacy emitter's stream collides with the world, as with the world particle collider of the game's spray prefab.
+using System.Linq;
+
 namespace UnityEngine {
   public class ParticleEmitter : Component {
     public bool emit { get; set; } = true;
@@ -18,6 +21,29 @@ namespace UnityEngine {
     public Vector3 rndVelocity { get; set; }
 
     public void Emit (Vector3 pos, Vector3 velocity, float size, float energy, Color color) { }
+
+    // Each fixed step while it emits (the frame loop calls it): the stream is traced as a ray along the emitter's forward axis; the first
+    // solid collider it meets and the emitter are both sent OnParticleCollision with the other's GameObject, as Unity's legacy particles do.
+    internal void Collide () {
+      var ray = new Ray (transform.position, transform.forward);
+      RaycastHit nearest = new RaycastHit ();
+      foreach (Collider c in Physics.Colliders (~0).Where (c => !c.isTrigger && c.gameObject != gameObject)) {
+        var hit = new RaycastHit ();
+        if (Physics.RayBox (ray, c, float.PositiveInfinity, ref hit) && (nearest.collider == null || hit.distance < nearest.distance)) {
+          nearest = hit;
+        }
+      }
+      if (nearest.collider == null) {
+        return;
+      }
+      GameObject other = nearest.collider.gameObject;
+      foreach (MonoBehaviour behaviour in gameObject.GetComponents<MonoBehaviour> ().Where (b => b.isActiveAndEnabled)) {
+        Runtime.Call (behaviour, "OnParticleCollision", other);
+      }
+      foreach (MonoBehaviour behaviour in other.GetComponents<MonoBehaviour> ().Where (b => b.isActiveAndEnabled)) {
+        Runtime.Call (behaviour, "OnParticleCollision", gameObject);
+      }
+    }
   }
 
   public sealed class ParticleAnimator : Component {

@@ -3,11 +3,7 @@ namespace UnityEngine {
   public static partial class Runtime {
     static partial void EndFrame () {
       float seconds = Time.deltaTime;
-      for (int i = 0; i < Scene.Count; i++) {
-        GameObject g = Scene[i];
-        if (!g.activeInHierarchy) {
-          continue;
-        }
+      foreach (GameObject g in ActiveObjects ()) {
         foreach (Component c in g.components) {
           if (c is Animation animation && animation.enabled) {
             animation.Advance (seconds);

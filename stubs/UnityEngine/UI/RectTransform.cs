@@ -35,37 +35,44 @@ namespace UnityEngine {
       return new Rect (-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
     }
 
-    // Maps a point of LocalRect to screen pixels (origin bottom left): screen = origin + scale * point.
-    internal void ToScreen (out Vector2 origin, out Vector2 scale) {
+    // Maps a point of LocalRect to screen pixels (origin bottom left): screen = origin + axisX * point.x + axisY * point.y
+    // (the axes carry the scale and the rotation about z of each RectTransform up the chain).
+    internal void ToScreen (out Vector2 origin, out Vector2 axisX, out Vector2 axisY) {
       RectTransform rectParent = RectParent ();
       origin = Vector2.zero;
-      scale = new Vector2 (1f, 1f);
+      axisX = new Vector2 (1f, 0f);
+      axisY = new Vector2 (0f, 1f);
       Vector2 reference = Vector2.zero;
       if (rectParent != null) {
-        rectParent.ToScreen (out origin, out scale);
+        rectParent.ToScreen (out origin, out axisX, out axisY);
         Rect area = rectParent.LocalRect ();
         reference = new Vector2 (area.x + area.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x), area.y + area.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y));
       }
       Vector2 at = reference + anchoredPosition;
-      origin += new Vector2 (scale.x * at.x, scale.y * at.y);
-      scale = new Vector2 (scale.x * localScale.x, scale.y * localScale.y);
+      origin += axisX * at.x + axisY * at.y;
+      float angle = localEulerAngles.z * Mathf.Deg2Rad, cos = Mathf.Cos (angle), sin = Mathf.Sin (angle);
+      Vector2 x = axisX * cos + axisY * sin, y = axisY * cos - axisX * sin;
+      axisX = x * localScale.x;
+      axisY = y * localScale.y;
     }
 
     // Moves it by a distance in screen pixels (a drag).
     internal void MoveOnScreen (Vector2 delta) {
       RectTransform rectParent = RectParent ();
-      Vector2 origin, scale = new Vector2 (1f, 1f);
-      rectParent?.ToScreen (out origin, out scale);
-      anchoredPosition += new Vector2 (scale.x == 0f ? 0f : delta.x / scale.x, scale.y == 0f ? 0f : delta.y / scale.y);
+      Vector2 origin, axisX = new Vector2 (1f, 0f), axisY = new Vector2 (0f, 1f);
+      rectParent?.ToScreen (out origin, out axisX, out axisY);
+      float det = axisX.x * axisY.y - axisY.x * axisX.y;
+      anchoredPosition += det == 0f ? Vector2.zero : new Vector2 ((delta.x * axisY.y - axisY.x * delta.y) / det, (axisX.x * delta.y - delta.x * axisX.y) / det);
     }
 
-    // The rectangle on the screen in pixels, origin bottom left.
+    // The rectangle on the screen in pixels, origin bottom left (of a turned one, the box around its corners).
     internal Rect ScreenRect () {
-      ToScreen (out Vector2 origin, out Vector2 scale);
+      ToScreen (out Vector2 origin, out Vector2 axisX, out Vector2 axisY);
       Rect local = LocalRect ();
-      float x1 = origin.x + scale.x * local.xMin, x2 = origin.x + scale.x * local.xMax;
-      float y1 = origin.y + scale.y * local.yMin, y2 = origin.y + scale.y * local.yMax;
-      return Rect.MinMaxRect (Mathf.Min (x1, x2), Mathf.Min (y1, y2), Mathf.Max (x1, x2), Mathf.Max (y1, y2));
+      Vector2 a = origin + axisX * local.xMin + axisY * local.yMin, b = origin + axisX * local.xMax + axisY * local.yMin;
+      Vector2 c = origin + axisX * local.xMin + axisY * local.yMax, d = origin + axisX * local.xMax + axisY * local.yMax;
+      return Rect.MinMaxRect (Mathf.Min (Mathf.Min (a.x, b.x), Mathf.Min (c.x, d.x)), Mathf.Min (Mathf.Min (a.y, b.y), Mathf.Min (c.y, d.y)),
+        Mathf.Max (Mathf.Max (a.x, b.x), Mathf.Max (c.x, d.x)), Mathf.Max (Mathf.Max (a.y, b.y), Mathf.Max (c.y, d.y)));
     }
   }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine {
     // Every enabled graphic of the active root canvases, camera canvases first, then overlays, each in hierarchy order.
     static List<Drawn> Collect () {
       var canvases = new List<Canvas> ();
-      foreach (GameObject root in Runtime.Scene.Where (g => g.transform.parent == null && g.activeInHierarchy).ToArray ()) {
+      foreach (GameObject root in Runtime.ActiveObjects ().Where (g => g.transform.parent == null)) {
         FindCanvases (root.transform, canvases);
       }
       var drawn = new List<Drawn> ();

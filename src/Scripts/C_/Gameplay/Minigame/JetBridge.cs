@@ -234,7 +234,7 @@ namespace Airport2015.Gameplay.Minigame
 
         private void OnBoardingFinish()
         {
-			if(Time.time < nextBoarding) {
+			if(World.time < nextBoarding) {
 				return;
 			}
 

@@ -357,6 +357,7 @@ namespace Airport2015.Gameplay.UI
 			}
 			else if (this.touchScreenKeyboard.done)
 			{
+				this.playerId = ((!(this.touchScreenKeyboard.text == string.Empty)) ? this.touchScreenKeyboard.text : this.defaultID);
 				this.world.uiManager.AddPopupBox(PopupBox.Type.YesNo, Global.localization["Popup_NewData_Title"], new GUIContent("[" + this.playerId + "]\n" + Global.localization["Popup_NewData_Content"]), new string[]
 				{
 					Global.localization["Popup_Cancel"],
