@@ -43,6 +43,7 @@ namespace Airport2015.Host {
       camera.tag = "MainCamera";
       camera.AddComponent<Camera> ();
       camera.AddComponent<AudioListener> ();
+      _ = InputBase.InputManager; // made before GameMain: the car's input widgets see a touch before InputHandle's camera takes it
       var car = (GameObject)UnityEngine.Object.Instantiate (Resources.Load ("iOS/Prefabs/08SP"));
       car.name = "08SP";
       car.AddComponent<CarBase> ().m_CarType = CarType.SNOW_PLOW;

@@ -45,6 +45,30 @@ namespace Airport2015.Tests {
       Assert.Equal (0f, Plough.position.x, 3);
     }
 
+    // On a phone the plough reads InputBase.InputManager (InputPhone): after OK its snow plough widgets are on, and holding the
+    // accelerator pedal drives the car.
+    [Fact]
+    public void OnAPhoneThePedalDrivesThePlough () {
+      GameMain_Demo.MissionID = 0;
+      GameMain_Demo.PopupCount = 0;
+      TestGame.Start (platform: RuntimePlatform.Android, scene: "Demo");
+      TestGame.Run (2f);
+      ClickOn ("OK");
+      var pedal = TestGame.Find<InputPhone> ().GetComponentsInChildren<GuiAccelerator> (true).Single ();
+      Assert.True (pedal.m_Visible && pedal.m_Enable);
+      Rect rect = pedal.GuiTransform.WorldRect;
+      Program.Run (new[] { "mouse", rect.center.x.ToString (), rect.center.y.ToString (), "down" }, true);
+      TestGame.Run (0.5f);
+      Assert.Equal (MTGuiState.Active, pedal.State);
+      Assert.False (MTGuiElement.CameraInputLock);
+      Assert.True (InputBase.InputManager.DrivingVertical > 0.4f);
+      TestGame.Run (1.5f);
+      Program.Run (new[] { "mouse", rect.center.x.ToString (), rect.center.y.ToString (), "up" }, true);
+      TestGame.Run (0.1f);
+      Assert.True (Plough.position.z > 1f);
+      Assert.True (TestGame.Find<CarBase> ().Speed > 0f);
+    }
+
     [Fact]
     public void TheOptionButtonAsksToQuitNoStaysAndYesLoadsTheLoadingScreenForMainMenuDemo () {
       StartDemo ();

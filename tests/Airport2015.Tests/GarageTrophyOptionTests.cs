@@ -267,16 +267,24 @@ namespace Airport2015.Tests {
 
     // The billing stand-in has no products and answers every purchase unpaid.
     [Fact]
-    public void TheCoinShopSellsNothingWithoutTheStoreAndCloseReturnsToTheMap () {
+    public void TheCoinShopAsksTheStoreWhichAnswersUnpaidAndCloseReturnsToTheMap () {
       StartWithPlayer (5000f, platform: RuntimePlatform.Android);
       ClickButton (UI.buttons["IAP"]);
       TestGame.Run (2f);
       Assert.Equal (World.Phase.IAP, World.Global.phase);
       Assert.True (TestGame.Shows ("80,000 coins"));
-      ClickOn ("5,000 coins");
-      ClickOn ("80,000 coins");
-      World.Global.apiManager.buyProduct ("coins_pack1");
-      TestGame.Run (0.5f);
+      var log = new StringWriter ();
+      TextWriter console = Console.Out;
+      Console.SetOut (log);
+      try {
+        ClickOn ("5,000 coins");
+        ClickOn ("80,000 coins");
+        TestGame.Run (0.5f);
+      } finally {
+        Console.SetOut (console);
+      }
+      Assert.Contains ("AndroidIAP: purchase coins_pack1 not paid", log.ToString ());
+      Assert.Contains ("AndroidIAP: purchase coins_pack3 not paid", log.ToString ());
       Assert.Equal (5000f, Preferences.Global.coin);
       Assert.Equal (World.Phase.IAP, World.Global.phase);
       ClickOn ("Close");

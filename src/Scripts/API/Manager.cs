@@ -13,12 +13,12 @@ namespace Airport2015.API {
         public FacebookManager facebookManager;
         public AndroidIAP androidIAP;
 
-        // The store's products, as its inventory answers (prices stay empty until then).
+        // The store's ids of the three coin packs the coin shop sells; the store's inventory answer brings their prices (empty until then).
         public List<string> productNames;
         public List<string> productPrices;
 
         public void Init() {
-            this.productNames = new List<string>();
+            this.productNames = new List<string>() { "coins_pack1", "coins_pack2", "coins_pack3" };
             this.productPrices = new List<string>() { string.Empty, string.Empty, string.Empty };
 
             if(this.world.platform == Platform.Mobile) {

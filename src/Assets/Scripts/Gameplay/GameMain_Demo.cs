@@ -105,6 +105,8 @@ public class GameMain_Demo : MonoBehaviour {
 	void InitCar() {
 		m_ControlDriver = m_ControlCar.GetComponent<CarDriver>();
 		m_ControlDriver.Init();
+		if(InputBase.CurrInputPlatform == InputPlatform.SMARTPHONE)
+			InputBase.InputManager.ChangeControl(m_ControlDriver);
 	}
 	
 	void InitCamera() {
