@@ -305,7 +305,8 @@ namespace Airport2015.Tests {
     }
 
     // The snow is ploughed, blown, swept (each machine driven over the field lane by lane, the blower and the broom switched on with
-    // Stabilize) and melts; the phases come in that order. The seed gives a small field that starts deep enough for the plough.
+    // Stabilize) and melts; the phases come in that order. The seed gives a small field that starts deep enough for the plough. The
+    // broom rides 0.1 m up, where World.RelocateVehicle sets it down (the engine stand-in has no gravity).
     [Fact]
     public void SnowIsPloughedBlownSweptAndMelts () {
       Begin ("AB 0006", seed: 130);
@@ -335,7 +336,7 @@ namespace Airport2015.Tests {
         float lane = machines[phase].lane;
         var lanes = Enumerable.Range (0, (int)(width / lane) + 1).Select (i => lane / 2f + i * lane).OrderBy (x => Mathf.Abs (x - width / 2f));
         foreach (float x in lanes.Concat (lanes).TakeWhile (x => snow.phase == phase)) {
-          machine.Relocate (corner + new Vector3 (x, 0f, -3f), Vector3.zero);
+          machine.Relocate (corner + new Vector3 (x, phase == Minigame.Snow.Phase.Broom ? 0.1f : 0f, -3f), Vector3.zero);
           TestGame.Run (0.1f);
           Input.Press ("W");
           Input.Press ("UpArrow");

@@ -64,11 +64,7 @@ namespace Airport2015.Tests {
       TestGame.Click (960, 540);
       TestGame.Run (1f);
 
-      Assert.Equal (World.Phase.LevelMap, World.Global.phase);
-      Assert.NotNull (World.Global.uiManager.levelMap);
-      Assert.Null (World.Global.mission);
-      Assert.Null (World.Global.missionManager.Find (id));
-      Assert.Equal (2000f, Preferences.Global.coin);
+      BackOnTheMapWithNothingCredited (id);
       Assert.Equal (150f, Preferences.Global.exp);
     }
 
@@ -84,11 +80,7 @@ namespace Airport2015.Tests {
       TestGame.Click (1366, 690);   // OK
       TestGame.Run (1f);
 
-      Assert.Equal (World.Phase.LevelMap, World.Global.phase);
-      Assert.NotNull (World.Global.uiManager.levelMap);
-      Assert.Null (World.Global.mission);
-      Assert.Null (World.Global.missionManager.Find (id));
-      Assert.Equal (2000f, Preferences.Global.coin);
+      BackOnTheMapWithNothingCredited (id);
       Assert.Equal (1f, Time.timeScale);
     }
 
@@ -250,11 +242,7 @@ namespace Airport2015.Tests {
       Assert.True (TestGame.Shows ("Move this vehicle back to its parking spot? The job is aborted and you lose the pay for it."));
       TestGame.Click (1366, 690);    // OK: the mission is abandoned
       TestGame.Run (1f);
-      Assert.Null (World.Global.mission);
-      Assert.Equal (World.Phase.LevelMap, World.Global.phase);
-      Assert.NotNull (World.Global.uiManager.levelMap);
-      Assert.Null (World.Global.missionManager.Find ("IS 9999"));
-      Assert.Equal (2000f, Preferences.Global.coin);
+      BackOnTheMapWithNothingCredited ("IS 9999");
     }
 
     // A new player (the name typed, the tick's popup answered Yes) takes the mission from the level map's mission box.
@@ -294,6 +282,15 @@ namespace Airport2015.Tests {
       }
       Assert.Empty (box.tweens);
       TestGame.Run (2f);
+    }
+
+    // Back on the level map, the mission gone from the offer and Bob's 2000 coins untouched.
+    static void BackOnTheMapWithNothingCredited (string id) {
+      Assert.Equal (World.Phase.LevelMap, World.Global.phase);
+      Assert.NotNull (World.Global.uiManager.levelMap);
+      Assert.Null (World.Global.mission);
+      Assert.Null (World.Global.missionManager.Find (id));
+      Assert.Equal (2000f, Preferences.Global.coin);
     }
 
     static Vehicle.Type[] UnlockBoxes () {
