@@ -20,6 +20,7 @@ namespace Airport2015.Gameplay
 
         public override void MainAwake()
         {
+            base.MainAwake();
             g_InputKeyboard = this;
 
             m_KeyValue = new KeyValue[21];
