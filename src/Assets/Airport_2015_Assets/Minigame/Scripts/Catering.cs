@@ -436,6 +436,7 @@ namespace Airport2015.Gameplay.Minigame
             {
                 case Vehicle.Type.Jumbo747:
                 case Vehicle.Type.AirbusA380:
+                case Vehicle.Type.AirbusA380F:
                     phase = Phase.RisePlatform;
                     receivedQuantity = 0;
                     targetQuantity = Random.Range(2, 5);
