@@ -127,6 +127,8 @@ namespace Airport2015 {
 		
 		public void AddLoadingLabels () {
 			loadingLabel = "Loading...";
+			loadingLabelRects.Clear();
+			loadingLabelTimes.Clear();
 			float _totalWidth = textSize.x * loadingLabel.Length + interval * (loadingLabel.Length - 1);
 			for (int _i = 0; _i < loadingLabel.Length; _i ++) {
 				Rect _rect = new Rect(0.0f, 0.0f, textSize.x, textSize.y);
