@@ -265,6 +265,7 @@ public class ElectricityTransporter : Base {
    void ChargeStart() {
       chargeTime = 10;
       chargeRate = chargeTime/3;
+      lightIndex = 0;
       nextLight = World.time+chargeRate;
       nextCharge = World.time+chargeTime;
       world.audioManager.Play("crash_03");
@@ -485,6 +486,7 @@ public class ElectricityTransporter : Base {
       case Phase.Charge:
       case Phase.ChargeComplete:
          world.uiManager.machineMenu.visible = true;
+         world.audioManager.Stop("electricity_02");
          RemoveChargeTools();
          break;
       }
