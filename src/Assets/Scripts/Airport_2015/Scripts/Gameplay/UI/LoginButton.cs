@@ -90,7 +90,7 @@ namespace Airport2015.Gameplay.UI
 
 		private void OnGUI()
 		{
-			if(Input.GetKey(KeyCode.Keypad0))
+			if(Input.GetKeyDown(KeyCode.Keypad0) && Event.current.type == EventType.Repaint && ids.Count > 0)
 				OnButtonClick(ids[0]);
 		}
 		
