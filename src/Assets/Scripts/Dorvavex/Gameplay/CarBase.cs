@@ -153,8 +153,9 @@ namespace Airport2015.Gameplay
 			
 			GameObject lookAt = new GameObject("LookAt");
 			
-			lookAt.transform.position = pos;
+			lookAt.transform.position = bodyCol.TransformPoint(pos);
 			lookAt.transform.parent = transform;
+			m_LookAtPoint = lookAt.transform;
 		}
 
 		private bool HasWheels()
@@ -257,7 +258,7 @@ namespace Airport2015.Gameplay
 			Vector3 centerPos = transform.position;
 			
 			if (m_RearWheels != null && m_RearWheels.Length >= 2) {
-				centerPos = transform.TransformPoint (m_RearWheels [0].localPosition + m_RearWheels [1].localPosition);
+				centerPos = transform.TransformPoint ((m_RearWheels [0].localPosition + m_RearWheels [1].localPosition) * 0.5f);
 			}
 
 			Vector3 localUp = transform.TransformDirection (Vector3.up);
