@@ -439,7 +439,7 @@ namespace Airport2015.Gameplay
 
                 case CarType.PASSENGER_STAIR:
                     SetEnable(true, m_ControlPanel, m_Accelerator, m_Decelerator);
-                    SetEnable(false, m_AnalogSticks, m_SnowFire);
+                    SetEnable(false, m_AnalogSticks, m_HorizontalBars, m_SnowFire);
                     break;
 
                 case CarType.PASSENGER_BUS:
