@@ -171,14 +171,14 @@ namespace Airport2015.Gameplay{
         {
             get
             {
-                return SafeRange(m_ZoomSpeed, 0.01f, 0);
+                return Mathf.Max(0.01f, m_ZoomSpeed);
             }
         }
         public float RotateSpeed
         {
             get
             {
-                return SafeRange(m_RotSpeed, 0.01f, 0);
+                return Mathf.Max(0.01f, m_RotSpeed);
             }
         }
 
