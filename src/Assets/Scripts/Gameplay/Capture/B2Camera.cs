@@ -586,7 +586,7 @@ namespace Airport2015.Gameplay.Capture
 
 				if (raycastHit.distance < nearDistance)
 	            {
-					if (Physics.CheckSphere(transform.position, 0.5f))
+					if (Physics.CheckSphere(raycastHit.point, 0.5f))
 					{
 						result = raycastHit.point;
 						nearDistance = raycastHit.distance;
