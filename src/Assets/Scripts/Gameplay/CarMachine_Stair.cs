@@ -159,14 +159,28 @@ namespace Airport2015.Gameplay
 			switch (m_MachineAniState[m_CurrAniIdx])
 			{
 				case MachineAniState.ANI_NORMAL:
-					ChangeMachineAniState(MachineAniState.ANI_PLAYING);
+					if (speed > 0)
+					{
+						ChangeMachineAniState(MachineAniState.ANI_PLAYING);
+					}
 					break;
 
 				case MachineAniState.ANI_PLAYING:
-					ChangeMachineAniState(MachineAniState.ANI_FINISHED);
+					if (speed > 0)
+					{
+						ChangeMachineAniState(MachineAniState.ANI_FINISHED);
+					}
+					else if (speed < 0)
+					{
+						ChangeMachineAniState(MachineAniState.ANI_NORMAL);
+					}
 					break;
 
 				case MachineAniState.ANI_FINISHED:
+					if (speed < 0)
+					{
+						ChangeMachineAniState(MachineAniState.ANI_PLAYING);
+					}
 					break;
 
 				default: break;
