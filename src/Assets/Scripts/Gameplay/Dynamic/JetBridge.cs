@@ -72,12 +72,9 @@ namespace Airport2015.Gameplay.Dynamic
             if (input == 0) return;
 
             Vector3 velocity = new Vector3(0, input, 0) * Time.fixedDeltaTime;
-            if (head.localEulerAngles.y + velocity.y < 15)
+            if (head.localEulerAngles.y + velocity.y < 15 || head.localEulerAngles.y + velocity.y > 30)
             {
-                if (head.localEulerAngles.y + velocity.y > 30)
-                {
-                    velocity.y = 0;
-                }
+                velocity.y = 0;
             }
             head.rigidbody.angularVelocity = velocity;
         }
