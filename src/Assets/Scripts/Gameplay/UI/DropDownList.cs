@@ -313,7 +313,7 @@ namespace Airport2015.Gameplay.UI
 			case "No":
 				break;
 			case "Yes":
-				PlayerPrefs.SetInt("Language", -1);
+				PlayerPrefs.SetInt("Language", items.IndexOf(content.text));
 				Application.LoadLevel("World");
 				Resources.UnloadUnusedAssets();
 				break;
