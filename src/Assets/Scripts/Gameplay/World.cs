@@ -444,7 +444,7 @@ namespace Airport2015.Gameplay {
             if (Vector3.Distance(Vector3.zero, deltaDelta) >= 2.0f) {
                 inputPhase = InputPhase.Drag;
             }
-            if (IsInputOnUp(0) == true) {
+            if (IsInputOnUp(1) == true) {
                 inputPhase = InputPhase.Up;
                 lastInputPosition = new Vector3(float.NaN, float.NaN, float.NaN);
             }
