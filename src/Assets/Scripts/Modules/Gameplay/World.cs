@@ -408,7 +408,7 @@ namespace Airport2015.Gameplay
 				Debug.LogError("Not enough gate!");
 				return;
 			}
-			int gateIndex = int.Parse(gate.name.Substring(4));
+			int gateIndex = int.Parse(gate.name.Substring(1));
 			
 			PrefabsType[] bodyTypes = new PrefabsType[]
 			{
