@@ -145,7 +145,7 @@ namespace Airport2015.Gameplay
 
         public override bool IsEnableDestabilize()
         {
-            return m_BusStop.m_Destabilize;
+            return m_BusStop != null && m_BusStop.m_Destabilize;
         }
 
         public void SetBusStop(BusStop bs)
