@@ -11,7 +11,7 @@ public class CaptureScreenshot : MonoBehaviour
 		{
 			int fileNameIndex = 0;
 			var path = Application.dataPath;
-			path = path.Substring(0, path.IndexOf("Assets"));
+			path = path.IndexOf("Assets") >= 0 ? path.Substring(0, path.IndexOf("Assets")) : Path.GetDirectoryName(path) + "/";
 
 			string fileName = "screenshot_" + fileNameIndex.ToString("0000") + ".png";
 
