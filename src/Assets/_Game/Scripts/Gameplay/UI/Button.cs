@@ -161,6 +161,7 @@ namespace Airport2015.Gameplay.UI
 			// Changing Rotation END
 
 			Color colorBackup = GUI.backgroundColor;
+			Color guiColorBackup = GUI.color;
 			GUI.BeginGroup(rect);
 			GUI.color = (GUI.enabled) ? new Color(1.0f, 1.0f, 1.0f, alpha) : new Color(0.5f, 0.5f, 0.5f, 2.0f);
 			rect = new Rect(0.0f, 0.0f, width, height);
@@ -189,6 +190,7 @@ namespace Airport2015.Gameplay.UI
 			// Drawing Content END
 			GUI.EndGroup();
 			GUI.backgroundColor = colorBackup;
+			GUI.color = guiColorBackup;
 
 			// Recovery Rotation START
 			GUI.matrix = matrixBackup;
