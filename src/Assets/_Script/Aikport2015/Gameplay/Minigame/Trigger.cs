@@ -52,7 +52,7 @@ namespace Airport2015.Gameplay.Minigame
         public Vector3[] GetVertices(GameObject obj)
         {
             Vector3[] vertices = new Vector3[8];
-            Matrix4x4 l2wMatrix = obj.transform.localToWorldMatrix;
+            Matrix4x4 l2wMatrix = Matrix4x4.TRS(obj.transform.position, obj.transform.rotation, Vector3.one);
             Quaternion rotation = obj.transform.rotation;
 
             obj.transform.rotation = Quaternion.identity;
