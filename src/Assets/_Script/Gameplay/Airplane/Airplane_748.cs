@@ -705,6 +705,7 @@ namespace Airport2015.Gameplay
                     animationName = "Catering";
                     break;
                 case Task.Type.Passenger:
+                case Task.Type.JetBridge:
                     animationName = "pessager";
                     break;
             }
