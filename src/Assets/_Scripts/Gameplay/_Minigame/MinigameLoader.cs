@@ -111,7 +111,9 @@ namespace Airport2015.Gameplay
 			switch(operation.gate.purpose)
 			{
 			case Gate.Purpose.Arrival: return !airplane.HasCargoToTake() && airplane.m_Cargo == null;
-			case Gate.Purpose.Departure: break;
+			case Gate.Purpose.Departure:
+				CarMachine_Loader machine = m_MinigameCar.GetComponent<CarMachine_Loader>();
+				return machine.m_Cargo == null && !machine.m_CargoMoving && airplane.m_Cargo == null;
 			}
 			
 			return false;
