@@ -351,6 +351,7 @@ namespace Airport2015.Gameplay
 					case Key.Left:				return UnityEngine.KeyCode.Q;
 					case Key.Right:				return UnityEngine.KeyCode.D;
 					case Key.Stabilize:			return UnityEngine.KeyCode.Space;
+					case Key.Brake:				return UnityEngine.KeyCode.Space;
 					case Key.Up_Device:			return UnityEngine.KeyCode.UpArrow;
 					case Key.Down_Device:		return UnityEngine.KeyCode.DownArrow;
 					case Key.Left_Device:		return UnityEngine.KeyCode.LeftArrow;
@@ -373,6 +374,7 @@ namespace Airport2015.Gameplay
 					case Key.Left:				return UnityEngine.KeyCode.A;
 					case Key.Right:				return UnityEngine.KeyCode.D;
 					case Key.Stabilize:			return UnityEngine.KeyCode.Space;
+					case Key.Brake:				return UnityEngine.KeyCode.Space;
 					case Key.Up_Device:			return UnityEngine.KeyCode.UpArrow;
 					case Key.Down_Device:		return UnityEngine.KeyCode.DownArrow;
 					case Key.Left_Device:		return UnityEngine.KeyCode.LeftArrow;
