@@ -204,7 +204,7 @@ namespace Airport2015.Gameplay
 					if(lCapsuleBase == null)
 						return;
 
-					lCapsuleBase.sender.visible = lVehicleTypes.Contains(_vehicleType);
+					lCapsuleBase.sender.visible = _visible && lVehicleTypes.Contains(Vehicle.Type.CargoTransporter);
 					
 					if(!lCapsuleBase.sender.visible)
 						return;
@@ -225,7 +225,7 @@ namespace Airport2015.Gameplay
 					if(_busStation == null)
 						return;
 
-					_busStation.sender.visible = lVehicleTypes.Contains(_vehicleType);
+					_busStation.sender.visible = _visible && lVehicleTypes.Contains(Vehicle.Type.PassengerBus);
 					
 					if(!_busStation.sender.visible)
 						return;
