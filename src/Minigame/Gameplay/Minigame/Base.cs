@@ -154,6 +154,9 @@ namespace Airport2015.Gameplay.Minigame
 
 		public virtual void RemoveReceiver()
 		{
+			if (receiver == null)
+				return;
+
 			receiver.Terminate();
 
 			GameObject temp = receiver.gameObject;
