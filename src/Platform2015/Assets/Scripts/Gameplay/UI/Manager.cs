@@ -794,7 +794,7 @@ namespace Airport2015.Gameplay.UI {
 		}
 		public void RemoveOperationTabs(Base mission) {
 			for (int i = 0, iEnd = mission.operations.Count; i < iEnd; ++i) {
-				RemoveOperationTab(mission.operations[0]);
+				RemoveOperationTab(mission.operations[i]);
 			}
 		}
 		public void AddOperationTab(Operation operation) {
@@ -1150,6 +1150,7 @@ namespace Airport2015.Gameplay.UI {
 				GameObject obj = infoBoxes[i].gameObject;
 				GameObject.Destroy(infoBoxes[i]);
 				GameObject.Destroy(obj);
+				infoBoxes.RemoveAt(i);
 			}
 		}
 		public void AddSpeedometer() {
