@@ -417,7 +417,7 @@ namespace Airport2015.Gameplay.Dynamic
 			obj.transform.localPosition = Vector3.zero;
 			obj.transform.localEulerAngles = Vector3.zero;
 			gun = obj.transform.FindChild("07DI_Spray").GetComponent<ParticleEmitter>();
-			int level = Preferences.Global.machineLevels[ Type.JetBridge.ToString ()];
+			int level = Preferences.Global.machineLevels[ Type.Deice.ToString ()];
 			if (level < 1) {
 				level = 1;
 			}
