@@ -64,7 +64,10 @@ namespace Airport2015.Gameplay
 				m_BusStation[i] = new BusStation( station[i].transform );
 			}
 
-			FindOperations ();
+			if( world != null )
+			{
+				FindOperations ();
+			}
 		}
 
 		public void Init(){
