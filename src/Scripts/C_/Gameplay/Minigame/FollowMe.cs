@@ -434,6 +434,7 @@ namespace Airport2015.Gameplay.Minigame
 		public override void Terminate()
 		{
 			if (phase == Phase.Moving){
+				Traffic.Manager.Global.OpenSpots(new string[] { "026", "029", "060", "065", "118", "123" });
 				RemovePath();
 			}
 			
