@@ -519,7 +519,7 @@ namespace Airport2015.Gameplay.Minigame
                 phase = Phase.TransitCargoToFront;
 
                 // Auto transit to destination
-                iTween.MoveTo(cargoLoader.platform.gameObject, iTween.Hash(
+                iTween.MoveTo(cargoLoader.platform.cargo.gameObject, iTween.Hash(
                     "position", transitAnchors[1].position,
                     "time", 3f,
                     "oncomplete", "OnTransitCargoToFrontComplete",
