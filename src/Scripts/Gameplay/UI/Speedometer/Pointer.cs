@@ -69,7 +69,7 @@ namespace Airport2015.Gameplay.UI.Speedometer
             if (world.vehicle == null) { return; }
             if (world.vehicle.rigidbody == null) { return; }
 
-            var speed = world.vehicle.rigidbody.velocity.sqrMagnitude;
+            var speed = world.vehicle.rigidbody.velocity.magnitude;
             speed = Mathf.Clamp(speed, 0, 100);
             var percent = speed / 100f;
             var target = percent * 150f;
