@@ -86,6 +86,7 @@ namespace Airport2015.Gameplay
 				m_XmlDoc = new XmlDocument();
 				m_XmlDoc.XmlResolver = null;
 				m_XmlDoc.Load(path);
+				m_Filename = filename;
 				m_Success = true;
 				
 				Debug.Log("Loading Xml Success: "+filename);
