@@ -16,8 +16,10 @@ public class BusStopDropoff : BusStop {
                 {
                     m_OperationIndex = i;
                     AskDropoff();
+                    return;
                 }
             }
+            ShowMsg();
         }
         else
         {
