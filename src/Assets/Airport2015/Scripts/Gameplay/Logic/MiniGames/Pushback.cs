@@ -391,6 +391,7 @@ namespace Airport2015.Gameplay.Minigame
 			{
 				case Phase.TaskBegin:
 				{
+					Traffic.Manager.Global.OpenSpots(new string[] {"024", "052", "056", "058", "059", "060", "061", "062", "063", "065", "121"});
 					RemoveTaxiwayBound();
 					
 					break;
