@@ -853,6 +853,7 @@ namespace Airport2015.Gameplay.Minigame
 			case Phase.Refuel:
 			case Phase.RefuelComplete:
 				world.uiManager.machineMenu.visible = true;
+				world.audioManager.Stop("engine-A", null);
 				RemoveRefuelTools();
 				break;
 			}
