@@ -228,6 +228,38 @@ namespace Airport2015.Tests {
       Assert.Null (GameObject.Find ("ChargeTools"));
     }
 
+    // Aborted from the option box mid-job, the follow-me car's route spots open again for the traffic and the charging hum stops.
+    [Fact]
+    public void AbortingMidJobReopensTheFollowMeSpotsAndStopsTheChargingHum () {
+      Operation operation = BeginMission (Vehicle.Type.Jumbo747, "B14", Task.Type.FollowMe);
+      DriveInto (operation, Vehicle.Type.FollowMe, Task.Type.FollowMe);
+      Stabilize ();
+      Assert.True (Airport2015.Gameplay.Traffic.Manager.Global.FindSpot ("026").blocked);
+      Abort ();
+      Assert.False (Airport2015.Gameplay.Traffic.Manager.Global.FindSpot ("026").blocked);
+
+      operation = BeginMission (Vehicle.Type.Jumbo747, "B14", Task.Type.Electricity);
+      DriveInto (operation, Vehicle.Type.ElectricityTransporter, Task.Type.Electricity);
+      Stabilize ();
+      Transform plug = GameObject.Find ("ChargeTools").transform.Find ("Plug");
+      Vector3 grip = new Vector3 (0f, 0.8f, 0f);
+      Drag (OnScreen (plug.position + grip), OnScreen (plug.position + grip + new Vector3 (-0.12f - plug.localPosition.x, 0f, 0f)));
+      Drag (OnScreen (plug.position + grip), OnScreen (plug.position + grip + new Vector3 (0f, 0.25f, 0f)));
+      Assert.True (World.Global.audioManager.IsPlaying ("electricity_02"));
+      Abort ();
+      Assert.False (World.Global.audioManager.IsPlaying ("electricity_02"));
+    }
+
+    static void Abort () {
+      TestGame.Click (1850, 40);    // Option
+      TestGame.Run (2f);
+      TestGame.Click (960, 805);    // Abort job
+      TestGame.Run (1f);
+      TestGame.Click (1366, 690);   // OK
+      TestGame.Run (1f);
+      Assert.Null (World.Global.mission);
+    }
+
     [Fact]
     public void TheTugPushesTheAirplaneBackIntoTheTaxiwayAndTheMissionEndsWithItsResult () {
       Operation operation = BeginMission (Vehicle.Type.Jumbo747, "B14", Task.Type.Pushback);
