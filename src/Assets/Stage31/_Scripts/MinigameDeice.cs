@@ -94,7 +94,7 @@ namespace Airport2015.Gameplay
             if (IsMinigameFinished())
             {
                 CarMachine_Deice machine = m_MinigameCar.GetComponent<CarMachine_Deice>();
-                machine.MachineRemoveRigibody();
+                machine.MachineRemoveRigidbody();
                 m_Status = MinigameStatus.WAITING_DISCONNECT;
                 DisableTigger();
                 SkinToPos();

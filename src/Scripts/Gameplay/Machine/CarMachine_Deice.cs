@@ -138,13 +138,13 @@ namespace Airport2015.Gameplay
 			
 		}
 		
-		public void AddRigibody(Transform trm)
+		public void AddRigidbody(Transform trm)
 		{
 			if(!trm.rigidbody) trm.gameObject.AddComponent<Rigidbody>();
 			trm.rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
 		}
 		
-		public void RemoveRigibody(Transform trm)
+		public void RemoveRigidbody(Transform trm)
 		{
 			if(trm.rigidbody) 
 			{
@@ -425,7 +425,7 @@ namespace Airport2015.Gameplay
 		
 		public override void MachineInit()
 		{
-			MachineAddRigibody();
+			MachineAddRigidbody();
 			m_MachineState = DeiceMachineState.STATE_READY;
 			
 			CarDriver driver = transform.GetComponent<CarDriver>();
@@ -446,7 +446,7 @@ namespace Airport2015.Gameplay
 		
 		public override void MachineRelease()
 		{
-			MachineRemoveRigibody();
+			MachineRemoveRigidbody();
 			m_MachineState = DeiceMachineState.STATE_NONE;
 		
 			CarDriver driver = transform.GetComponent<CarDriver>();
@@ -455,20 +455,20 @@ namespace Airport2015.Gameplay
 			camera.Focus(driver.transform.Find("LookAt").gameObject, true, true);
 		}
 		
-		public void MachineAddRigibody()
+		public void MachineAddRigidbody()
 		{
-			AddRigibody(m_MainArmHor);
-			AddRigibody(m_MainArmVer);
-			AddRigibody(m_MainArmExtend);
-			AddRigibody(m_SubArm);
+			AddRigidbody(m_MainArmHor);
+			AddRigidbody(m_MainArmVer);
+			AddRigidbody(m_MainArmExtend);
+			AddRigidbody(m_SubArm);
 		}
 		
-		public void MachineRemoveRigibody()
+		public void MachineRemoveRigidbody()
 		{
-			RemoveRigibody(m_MainArmHor);
-			RemoveRigibody(m_MainArmVer);
-			RemoveRigibody(m_MainArmExtend);
-			RemoveRigibody(m_SubArm);
+			RemoveRigidbody(m_MainArmHor);
+			RemoveRigidbody(m_MainArmVer);
+			RemoveRigidbody(m_MainArmExtend);
+			RemoveRigidbody(m_SubArm);
 			m_MainArmHorDetector.Clear();
 			m_MainArmVerDetector.Clear();
 			m_MainArmExtendDetector.Clear();

@@ -161,7 +161,7 @@ namespace Airport2015.Gameplay
 			{
 				this.gameObject.AddComponent<Rigidbody>();
 			}
-			RigibodyFreezeDriving();
+			RigidbodyFreezeDriving();
 
 			//glasses
 			FindWiperGlasses();
@@ -458,7 +458,7 @@ namespace Airport2015.Gameplay
 			// car internal state
 			m_CarMachine.MachineInit();
 			// physic
-			RigibodyFreezeAll();
+			RigidbodyFreezeAll();
 		}
 		
 		public virtual void DriverHaveControl()
@@ -468,7 +468,7 @@ namespace Airport2015.Gameplay
 			// car internal state
 			m_CarMachine.MachineRelease();
 			// physic
-			RigibodyFreezeDriving();
+			RigidbodyFreezeDriving();
 
 			// camera focus on driver
 			if (World.CurrDriver == this)
@@ -555,13 +555,13 @@ namespace Airport2015.Gameplay
 		}
 		#endregion
 		
-		public void RigibodyFreezeDriving()
+		public void RigidbodyFreezeDriving()
 		{
 			this.rigidbody.constraints = RigidbodyConstraints.FreezeRotationX |
 										RigidbodyConstraints.FreezeRotationZ;
 		}
 		
-		public void RigibodyFreezeAll()
+		public void RigidbodyFreezeAll()
 		{
 			this.rigidbody.constraints = RigidbodyConstraints.FreezePositionX |
 										RigidbodyConstraints.FreezePositionY |
