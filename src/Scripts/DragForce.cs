@@ -16,8 +16,8 @@ namespace Airport2015.Gameplay
 		public Vector2 m_CurrPos;
 		public Vector2 m_PrevPos;
 		public Vector2 m_DeltaPos;
-		public Vector2 m_Vertor;
-		public Vector2 m_UnitVertor;
+		public Vector2 m_Vector;
+		public Vector2 m_UnitVector;
 		
 		public DragForce()
 		{
@@ -190,9 +190,9 @@ namespace Airport2015.Gameplay
 		public void SaveVector()
 		{
 			float distance = Vector2.Distance( m_CurrPos, m_StartPos );
-			m_UnitVertor = m_CurrPos - m_StartPos;
-			m_Vertor.x = m_UnitVertor.x != 0 ? distance / m_UnitVertor.x : 0;
-			m_Vertor.y = m_UnitVertor.y != 0 ? distance / m_UnitVertor.y : 0;
+			m_UnitVector = m_CurrPos - m_StartPos;
+			m_Vector.x = m_UnitVector.x != 0 ? distance / m_UnitVector.x : 0;
+			m_Vector.y = m_UnitVector.y != 0 ? distance / m_UnitVector.y : 0;
 		}
 		
 		public void ClearActiveData()
@@ -231,19 +231,19 @@ namespace Airport2015.Gameplay
 			return m_DeltaPos.magnitude;
 		}
 		
-		public Vector2 GetUnitVertor()
+		public Vector2 GetUnitVector()
 		{
-			return m_UnitVertor;
+			return m_UnitVector;
 		}
 		
 		public Vector2 GetVector()
 		{
-			return m_Vertor;
+			return m_Vector;
 		}
 		
 		public Vector2 GetForceVector()
 		{
-			return m_Vertor * m_Force;
+			return m_Vector * m_Force;
 		}
 		
 		public float GetForce()

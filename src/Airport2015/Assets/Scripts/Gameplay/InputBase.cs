@@ -167,7 +167,7 @@ namespace Airport2015.Gameplay
             get
             {
                 if(m_CarteringDrag.m_OnRelease == true)
-                    return m_CarteringDrag.GetUnitVertor().x;
+                    return m_CarteringDrag.GetUnitVector().x;
 
                 return 0;
             }

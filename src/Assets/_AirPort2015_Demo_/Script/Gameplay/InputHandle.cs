@@ -602,7 +602,7 @@ namespace Airport2015.Gameplay{
 				{
 					return 0f;
 				}
-				return m_CarteringDrag.GetUnitVertor().x;
+				return m_CarteringDrag.GetUnitVector().x;
 			}		
 		}
 
