@@ -370,7 +370,7 @@ namespace Airport2015.Gameplay {
 		
 		private void FindLookAt () {
 			this.m_LookAt = this.FindChild("LookAt");
-			this.m_LookAt.localPosition = this.GetLootAtPos();
+			this.m_LookAt.localPosition = this.GetLookAtPos();
 		}
 		
 		private void FindFPCam () {
@@ -595,7 +595,7 @@ namespace Airport2015.Gameplay {
 			}
 		}
 		
-		private Vector3 GetLootAtPos () {
+		private Vector3 GetLookAtPos () {
 			switch(this.m_CarType)
 			{
 				case CarType.CARGO_LOADER:
