@@ -61,7 +61,7 @@ namespace Airport2015.Gameplay.UI
 
             base.Init();
 
-            AddGUIStlyes();
+            AddGUIStyles();
             AddButtons();
 
             visible = false;
@@ -129,7 +129,7 @@ namespace Airport2015.Gameplay.UI
             }
         }
 
-        public void AddGUIStlyes()
+        public void AddGUIStyles()
         {
 
         }
