@@ -85,7 +85,7 @@ namespace Airport2015.Gameplay
             }
         }
 
-        public void SwitchEmmit(bool flag)
+        public void SwitchEmit(bool flag)
         {
             bool animated = true;
             if (Emit == flag) return;

@@ -480,7 +480,7 @@ namespace Airport2015.Gameplay
 			if(m_Emitter)
 			{
 				if(flag) ChangeState(DeiceMachineState.STATE_FIRE);
-				m_Emitter.SwitchEmmit(flag);
+				m_Emitter.SwitchEmit(flag);
 			}
 		}
 		
