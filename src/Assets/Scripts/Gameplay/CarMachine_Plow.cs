@@ -144,14 +144,14 @@ namespace Airport2015.Gameplay
 			{
 				if (m_ParticleTimer[i] > 0)
 				{
-					m_SnowEmmit[i].emit = true;
-					m_SmokeEmmit[i].emit = true;
+					m_SnowEmit[i].emit = true;
+					m_SmokeEmit[i].emit = true;
 					particle_count++;
 				}
 				else
 				{
-					m_SnowEmmit[i].emit = false;
-					m_SmokeEmmit[i].emit = false;
+					m_SnowEmit[i].emit = false;
+					m_SmokeEmit[i].emit = false;
 				}
 
 				m_CarBase.m_ReduceForceRatio = (particle_count > 0) ? 0.3f : 1f;
@@ -168,7 +168,7 @@ namespace Airport2015.Gameplay
 		{
 			Vector3 localSpace = transform.InverseTransformPoint(world);
 
-			int idx = GetNearEmmiterIndex(world);
+			int idx = GetNearEmitterIndex(world);
 			if (localSpace.y > 0 && m_CarBase.m_Speed > 0)
 			{
 				m_ParticleTimer[idx] = 0.1f;

@@ -15,8 +15,8 @@ namespace Airport2015.Gameplay
 
 		public SnowPlane m_Snowplane;
 
-		public ParticleEmitter[] m_SnowEmmit;
-		public ParticleEmitter[] m_SmokeEmmit;
+		public ParticleEmitter[] m_SnowEmit;
+		public ParticleEmitter[] m_SmokeEmit;
 
 		public float[] m_ParticleTimer;
 
@@ -91,13 +91,13 @@ namespace Airport2015.Gameplay
 
 		public virtual void InitBackParticle()
 		{
-			if (m_SnowEmmit.Length > 1)
+			if (m_SnowEmit.Length > 1)
 			{
-				m_SnowEmmit[m_SnowEmmit.Length - 1].transform.parent = transform;
+				m_SnowEmit[m_SnowEmit.Length - 1].transform.parent = transform;
 			}
-			if (m_SmokeEmmit.Length > 1)
+			if (m_SmokeEmit.Length > 1)
 			{
-				m_SmokeEmmit[m_SmokeEmmit.Length - 1].transform.parent = transform;
+				m_SmokeEmit[m_SmokeEmit.Length - 1].transform.parent = transform;
 			}
 		}
 
@@ -112,11 +112,11 @@ namespace Airport2015.Gameplay
 			if (m_Head)
 			{
 				Transform particle = m_Head.FindChild("Particle");
-				m_SnowEmmit = InitParticle(particle, "Snow");
-				m_SmokeEmmit = InitParticle(particle, "Smoke");
+				m_SnowEmit = InitParticle(particle, "Snow");
+				m_SmokeEmit = InitParticle(particle, "Smoke");
 				InitBackParticle();
 			}
-			m_ParticleTimer = new float[m_SnowEmmit.Length];
+			m_ParticleTimer = new float[m_SnowEmit.Length];
 		}
 
 		protected virtual void AddAreaChild(Transform parent, string name, Vector3 pos, Vector3 scale)
@@ -222,13 +222,13 @@ namespace Airport2015.Gameplay
 			
 		}
 
-		public virtual int GetNearEmmiterIndex(Vector3 world)
+		public virtual int GetNearEmitterIndex(Vector3 world)
 		{
 			int idx = 0;
-			float distance = Vector3.Distance(world, m_SnowEmmit[0].transform.position);
-			for (int i = 1; i < m_SnowEmmit.Length; i++)
+			float distance = Vector3.Distance(world, m_SnowEmit[0].transform.position);
+			for (int i = 1; i < m_SnowEmit.Length; i++)
 			{
-				float d = Vector3.Distance(world, m_SnowEmmit[i].transform.position);
+				float d = Vector3.Distance(world, m_SnowEmit[i].transform.position);
 				if (d < distance)
 				{
 					idx = i;
@@ -250,11 +250,11 @@ namespace Airport2015.Gameplay
 
 		public override void LossControl()
 		{
-			foreach (ParticleEmitter pe in m_SmokeEmmit)
+			foreach (ParticleEmitter pe in m_SmokeEmit)
 			{
 				pe.emit = false;
 			}
-			foreach (ParticleEmitter pe in m_SnowEmmit)
+			foreach (ParticleEmitter pe in m_SnowEmit)
 			{
 				pe.emit = false;
 			}

@@ -112,7 +112,7 @@ namespace Airport2015.Gameplay
 			SetSnowEmit(false);
 			m_ParticleEmi.emit = false;
 
-			foreach (ParticleEmitter element in m_SmokeEmmit) {
+			foreach (ParticleEmitter element in m_SmokeEmit) {
 				element.emit = false;
 			}
 
@@ -183,7 +183,7 @@ namespace Airport2015.Gameplay
 		public override void MachineClearSnow(Vector3 world) {
 			if (m_BlowerOn || m_BlowerRotSpeed > 0f) {
 
-				int idx = GetNearEmmiterIndex(world);
+				int idx = GetNearEmitterIndex(world);
 				SetSnowEmit(true, idx);
 
 				if (transform.InverseTransformPoint(world).y > 0f && m_CarBase.m_Speed > 0f)
@@ -244,8 +244,8 @@ namespace Airport2015.Gameplay
 		public override void ParticleUpdate() {
 			bool flag = false;
 
-			for (int i = 0; i < m_SnowEmmit.Length; i++) {
-				if (m_ParticleTimer[i] > 0f || m_SnowEmmit[i].emit) {
+			for (int i = 0; i < m_SnowEmit.Length; i++) {
+				if (m_ParticleTimer[i] > 0f || m_SnowEmit[i].emit) {
 					m_ParticleTimer[i] -= Time.deltaTime;
 
 					if (m_ParticleTimer[i] <= 0f) {
@@ -260,7 +260,7 @@ namespace Airport2015.Gameplay
 			m_ParticleEmi.emit = flag;
 			m_ParticleAni.damping = m_Damping;
 
-			foreach (ParticleEmitter element in m_SmokeEmmit) {
+			foreach (ParticleEmitter element in m_SmokeEmit) {
 				element.emit = flag;
 			}
 
@@ -268,11 +268,11 @@ namespace Airport2015.Gameplay
 
 		private void SetSnowEmit(bool flag, int idx = -1) {
 			if (idx < 0) {
-				for (int i = 0; i < m_SnowEmmit.Length; i++) {
+				for (int i = 0; i < m_SnowEmit.Length; i++) {
 					SetSnowEmit(flag, i);
 				}
 			} else {
-				m_SnowEmmit[idx].emit = flag;
+				m_SnowEmit[idx].emit = flag;
 			}
 		}
 

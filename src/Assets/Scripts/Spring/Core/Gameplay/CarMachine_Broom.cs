@@ -166,8 +166,8 @@ namespace Airport2015.Gameplay
 		}
 
 		public override void ParticleUpdate() {
-			for (int i = 0; i < m_SnowEmmit.Length; i++) {
-				if (m_ParticleTimer[i] > 0f || m_SnowEmmit[i].emit) {
+			for (int i = 0; i < m_SnowEmit.Length; i++) {
+				if (m_ParticleTimer[i] > 0f || m_SnowEmit[i].emit) {
 					m_ParticleTimer[i] -= Time.deltaTime;
 
 					if (m_ParticleTimer[i] <= 0f) {
@@ -176,11 +176,11 @@ namespace Airport2015.Gameplay
 					}
 				}
 			}
-			for (int i = 0; i < m_SmokeEmmit.Length; i++) {
+			for (int i = 0; i < m_SmokeEmit.Length; i++) {
 				if (m_BroomOn || m_BroomRotSpeed > 0f)
-					m_SmokeEmmit[i].emit = true;
+					m_SmokeEmit[i].emit = true;
 				else
-					m_SmokeEmmit[i].emit = false;
+					m_SmokeEmit[i].emit = false;
 			}
 
 		}
@@ -218,7 +218,7 @@ namespace Airport2015.Gameplay
 		public override void MachineClearSnow(Vector3 world) {
 			if (m_BroomOn || m_BroomRotSpeed > 0f) {
 
-				int idx = GetNearEmmiterIndex(world);
+				int idx = GetNearEmitterIndex(world);
 				SetSnowEmit(true, idx);
 
 				if (transform.InverseTransformPoint(world).y > 0f && m_CarBase.m_Speed > 0f) {
@@ -272,11 +272,11 @@ namespace Airport2015.Gameplay
 
 		private void SetSnowEmit(bool flag, int idx = -1) {
 			if (idx < 0) {
-				for (int i = 0; i < m_SmokeEmmit.Length; i++) {
+				for (int i = 0; i < m_SmokeEmit.Length; i++) {
 					SetSnowEmit(flag, i);
 				}
 			} else {
-				m_SnowEmmit[idx].emit = flag;
+				m_SnowEmit[idx].emit = flag;
 			}
 		}
 
