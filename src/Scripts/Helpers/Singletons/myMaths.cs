@@ -197,7 +197,7 @@ namespace Airport2015.Gameplay
 			return pos;
 		}
 		
-		public static Vector2 GetTouchDetlaPos(Touch t)
+		public static Vector2 GetTouchDeltaPos(Touch t)
 		{
 			Vector2 delta = t.deltaPosition;
 			delta.y *= -1;
