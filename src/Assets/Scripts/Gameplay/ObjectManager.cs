@@ -16,14 +16,14 @@ namespace Airport2015.Gameplay
 
         public static void IgnoreCollision(GameObject objA, GameObject objB, bool flag)
         {
-            Collider[] cliders_A = objA.GetComponentsInChildren<Collider>();
-            Collider[] cliders_B = objB.GetComponentsInChildren<Collider>();
-            foreach (Collider colider_A in cliders_A)
+            Collider[] colliders_A = objA.GetComponentsInChildren<Collider>();
+            Collider[] colliders_B = objB.GetComponentsInChildren<Collider>();
+            foreach (Collider collider_A in colliders_A)
             {
-                foreach (Collider colider_B in cliders_B)
+                foreach (Collider collider_B in colliders_B)
                 {
-                    if (!(colider_A.enabled) || !(colider_B.enabled)) continue;
-                    Physics.IgnoreCollision(colider_A, colider_B, flag);
+                    if (!(collider_A.enabled) || !(collider_B.enabled)) continue;
+                    Physics.IgnoreCollision(collider_A, collider_B, flag);
                 }
             }
         }
