@@ -49,11 +49,11 @@ namespace Airport2015.Gameplay
 				snow_pos[i].y = -0.1f;
 				snow_pos[i].z = 0.4f;
 			}
-			Vector3[] colider_pos = new Vector3[5];
+			Vector3[] collider_pos = new Vector3[5];
 			for (int i = 0; i < 5; i++)
 			{
-				colider_pos[i] = Vector3.zero;
-				colider_pos[i].x = (i - 2) * 0.5f;
+				collider_pos[i] = Vector3.zero;
+				collider_pos[i].x = (i - 2) * 0.5f;
 			}
 
 			Vector3 front_up_pos = new Vector3(0f, 0.1f, 0.8f);
@@ -94,10 +94,10 @@ namespace Airport2015.Gameplay
 
 			Transform area = car_awake.FindChild("TriggerCollider", m_Head);
 
-			for (int i = 0; i < colider_pos.Length; i++)
+			for (int i = 0; i < collider_pos.Length; i++)
 			{
 				Transform front = car_awake.FindChild("FrontArea" + (i + 1), area);
-				front.localPosition = colider_pos[i];
+				front.localPosition = collider_pos[i];
 				if (i % 2 == 0)
 				{
 					AddAreaChild(front, "Up", front_up_pos, front_up_scl);
