@@ -263,21 +263,21 @@ namespace Airport2015.Gameplay.Minigame
 			World.Global.b2Camera.mode = Capture.B2Camera.Mode.Fixed;
 		    World.Global.b2Camera.Focus(fixedAnchor.gameObject, false, false);
 			
-			int			wage	= 0;
+			int			litres	= 0;
 			switch(airplane.type)
 			{
 			case Vehicle.Type.AirbusA380:
 			case Vehicle.Type.AirbusA380F:
-				wage = 323546;
+				litres = 323546;
 				break;
 			case Vehicle.Type.Jumbo747:
-				wage = 243120;
+				litres = 243120;
 				break;
 			}
 		    
-		    Global.AddAchievementValues(Type.ACH_REFUEL_BRONZE, wage);
-		    Global.AddAchievementValues(Type.ACH_REFUEL_SILVER, wage);
-		    Global.AddAchievementValues(Type.ACH_REFUEL_GOLD, wage);
+		    Global.AddAchievementValues(Type.ACH_REFUEL_BRONZE, litres);
+		    Global.AddAchievementValues(Type.ACH_REFUEL_SILVER, litres);
+		    Global.AddAchievementValues(Type.ACH_REFUEL_GOLD, litres);
 		}
 		
 		private void OnRisePlatformInvert()
