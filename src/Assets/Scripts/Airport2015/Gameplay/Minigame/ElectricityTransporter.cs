@@ -300,15 +300,15 @@ public class ElectricityTransporter : Base {
          visible = false;
          receiver.visible = false;
 
-         int coins = 0;
+         int kilowattHours = 0;
          switch (airplane.type) {
-         case Dynamic.Vehicle.Type.Jumbo747:    coins = 214503;  break;
-         case Dynamic.Vehicle.Type.AirbusA380:  coins = 369000;  break;
-         case Dynamic.Vehicle.Type.AirbusA380F: coins = 402000;  break;
+         case Dynamic.Vehicle.Type.Jumbo747:    kilowattHours = 214503;  break;
+         case Dynamic.Vehicle.Type.AirbusA380:  kilowattHours = 369000;  break;
+         case Dynamic.Vehicle.Type.AirbusA380F: kilowattHours = 402000;  break;
          }
-         Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_POWER_BRONZE, coins);
-         Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_POWER_SILVER, coins);
-         Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_POWER_GOLD, coins);
+         Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_POWER_BRONZE, kilowattHours);
+         Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_POWER_SILVER, kilowattHours);
+         Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_POWER_GOLD, kilowattHours);
 
          RemoveChargeTools();
          world.uiManager.RemovePopupBoxes(gameObject);
