@@ -244,21 +244,21 @@ namespace Airport2015.Gameplay.Minigame
             receivedQuantity++;
             catering.RemoveCart(catering.cart);
 
-            int coin = 0;
+            int trolleys = 0;
             switch (airplane.type)
             {
                 case Vehicle.Type.Jumbo747:
                 case Vehicle.Type.AirbusA380:
                 case Vehicle.Type.AirbusA380F:
-                    coin = 1;
+                    trolleys = 1;
                     break;
                 case Vehicle.Type.Jumbo737:
                 case Vehicle.Type.JetC550:
                 default: break;
             }
-            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_BRONZE, coin);
-            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_SILVER, coin);
-            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_GOLD, coin);
+            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_BRONZE, trolleys);
+            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_SILVER, trolleys);
+            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_GOLD, trolleys);
 
             if (receivedQuantity < targetQuantity)
             {
@@ -327,20 +327,20 @@ namespace Airport2015.Gameplay.Minigame
             visible = false;
             receiver.visible = false;
 
-            int coin = 0;
+            int trolleys = 0;
             switch (airplane.type)
             {
                 case Vehicle.Type.Jumbo737:
-                    coin = 2;
+                    trolleys = 2;
                     break;
                 case Vehicle.Type.JetC550:
-                    coin = 1;
+                    trolleys = 1;
                     break;
                 default: break;
             }
-            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_BRONZE, coin);
-            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_SILVER, coin);
-            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_GOLD, coin);
+            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_BRONZE, trolleys);
+            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_SILVER, trolleys);
+            Data.Preferences.Global.AddAchievementValues(Data.Achievement.Type.ACH_CATER_GOLD, trolleys);
         }
 
         public override void OnUpdate()
