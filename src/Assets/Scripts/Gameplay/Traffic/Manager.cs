@@ -54,8 +54,8 @@ namespace Airport2015.Gameplay.Traffic
 				
 				// a + bi = r * cos@ + r * sin@i
 				float theta = Mathf.Atan2(b, a);
-				float radin = theta * (180/Mathf.PI);
-				float angle = -radin + 90;
+				float degrees = theta * (180/Mathf.PI);
+				float angle = -degrees + 90;
 				float deltaAngle = Mathf.DeltaAngle(angle, Camera.main.transform.eulerAngles.y);
 				float distance = Vector3.Distance(spot.position, Camera.main.transform.position);
 
