@@ -120,8 +120,8 @@ namespace Airport2015.Gameplay
         public void PlayVehicleMove(float machineVer)
         {
             Sound sound = world.audioManager.Find("vehicle_move_l", transform.root);
-            float videoPast = Mathf.Abs(machineVer) * 1f;
-            world.audioManager.SetPitch(sound, videoPast);
+            float pitch = Mathf.Abs(machineVer) * 1f;
+            world.audioManager.SetPitch(sound, pitch);
         }
 
         private float GetCargoMin1()
