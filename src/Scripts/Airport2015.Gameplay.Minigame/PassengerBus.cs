@@ -317,8 +317,8 @@ namespace Airport2015.Gameplay.Minigame {
           scBusScore = 220;
           break;
         case Vehicle.Type.Jumbo737:
-          var airpot = world.mission.FindOperation(Operation.Location.Terminal);
-          PassengerStair ps = airpot.airplane.FindMinigame(Vehicle.Type.PassengerStair) as PassengerStair;
+          var terminal = world.mission.FindOperation(Operation.Location.Terminal);
+          PassengerStair ps = terminal.airplane.FindMinigame(Vehicle.Type.PassengerStair) as PassengerStair;
           ps.OnFinished();
           stairScore = 70;
           scBusScore = 220;
