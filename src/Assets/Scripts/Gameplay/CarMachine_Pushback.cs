@@ -30,14 +30,14 @@ namespace Airport2015.Gameplay
 
 		private void AddTriggerPoint()
 		{
-			GameObject triggerPobe = new GameObject("TriggerPoint");
-			triggerPobe.transform.parent = transform;
-			triggerPobe.transform.localPosition = new Vector3(0, 0.4f, -1.4f);
-			triggerPobe.transform.localEulerAngles = Vector3.zero;
-			triggerPobe.transform.localScale = new Vector3(1f, 0.8f, 1f);
+			GameObject triggerPointObject = new GameObject("TriggerPoint");
+			triggerPointObject.transform.parent = transform;
+			triggerPointObject.transform.localPosition = new Vector3(0, 0.4f, -1.4f);
+			triggerPointObject.transform.localEulerAngles = Vector3.zero;
+			triggerPointObject.transform.localScale = new Vector3(1f, 0.8f, 1f);
 
-			triggerPobe.AddComponent<BoxCollider>();
-			TriggerPoint triggerPoint = triggerPobe.AddComponent<TriggerPoint>();
+			triggerPointObject.AddComponent<BoxCollider>();
+			TriggerPoint triggerPoint = triggerPointObject.AddComponent<TriggerPoint>();
 			triggerPoint.m_PointType = TriggerPoint.Type.PUSHBACK;
 		}
 
