@@ -499,9 +499,9 @@ namespace Airport2015.Gameplay.Minigame {
 			distance = Vector3.Distance(coords[0], deice.transform.position);
 
 			foreach (Vector3 temp in coords) {
-					float tempDance = Vector3.Distance(temp, deice.transform.position);
-					if (distance > tempDance) {
-							distance = tempDance;
+					float tempDistance = Vector3.Distance(temp, deice.transform.position);
+					if (distance > tempDistance) {
+							distance = tempDistance;
 							minCoord = temp;
 					}
 			}
