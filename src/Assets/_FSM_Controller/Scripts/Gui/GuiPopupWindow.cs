@@ -49,12 +49,12 @@ public class GuiPopupWindow : GuiPopupBasic {
 		}
 	}
 	void TitleTween () {
-		Rect newagent = new Rect(0, 0, m_GroupTrm.m_OriginWidth, m_GroupTrm.m_OriginHeight);
-		newagent = iTween.RectUpdate(newagent, new Rect(0, 0, 780, 88), 20.0f);
-		m_GroupTrm.SetSize(newagent.width, newagent.height, false);
+		Rect rect = new Rect(0, 0, m_GroupTrm.m_OriginWidth, m_GroupTrm.m_OriginHeight);
+		rect = iTween.RectUpdate(rect, new Rect(0, 0, 780, 88), 20.0f);
+		m_GroupTrm.SetSize(rect.width, rect.height, false);
 
 		// jump to bgscale
-		float tempy = newagent.width;
+		float tempy = rect.width;
 		float y = 780.0f;
 		if(Mathf.Abs(y - tempy) > 10.0f) {
 			return;
@@ -63,11 +63,11 @@ public class GuiPopupWindow : GuiPopupBasic {
 	}
 	
 	void BgTween () {
-		Rect newagent = new Rect(0, 0, m_GroupTrm.m_OriginWidth, m_GroupTrm.m_OriginHeight);
-		newagent = iTween.RectUpdate(newagent, new Rect(0, 0, this.size.x, this.size.y), 5.0f);
-		m_GroupTrm.SetSize(newagent.width, newagent.height, false);
+		Rect rect = new Rect(0, 0, m_GroupTrm.m_OriginWidth, m_GroupTrm.m_OriginHeight);
+		rect = iTween.RectUpdate(rect, new Rect(0, 0, this.size.x, this.size.y), 5.0f);
+		m_GroupTrm.SetSize(rect.width, rect.height, false);
 
-		float tempy = newagent.height;
+		float tempy = rect.height;
 		float y = this.size.y;
 		if(Mathf.Abs(y - tempy) > 10.0f) {
 			return;
