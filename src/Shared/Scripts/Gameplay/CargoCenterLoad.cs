@@ -6,7 +6,7 @@ namespace Airport2015.Gameplay {
 public class CargoCenterLoad : CargoCenter {
     public int m_PageIndex;
     public List<CarDolly> m_AddedDolly;
-    public List<int> m_CargoTokenBefore;
+    public List<int> m_CargoTakenBefore;
     public Operation CurrentOperation {
         get {
             return PageIndex >= 0 ? operations[PageIndex] : null;
@@ -25,7 +25,7 @@ public class CargoCenterLoad : CargoCenter {
     protected override void MainAwake() {
         m_CenterType = CargoCenterType.LOAD;
         m_AddedDolly = new List<CarDolly>();
-		m_CargoTokenBefore = new List<int>();
+		m_CargoTakenBefore = new List<int>();
     }
     protected override bool IsMyTypeOfOperation(Operation operation) {
         return operation.IsDeparture;
@@ -48,7 +48,7 @@ public class CargoCenterLoad : CargoCenter {
     protected override void FindOperations ()
     {
 
-		m_CargoTokenBefore.Clear ();
+		m_CargoTakenBefore.Clear ();
         base.FindOperations();
     }
     protected override void AddOperation(Operation operation) {
