@@ -157,7 +157,7 @@ namespace Airport2015.Gameplay
 		{
 			if (airplane.HasCargoToTake() && airplane.m_Cargo == null) {
 				airplane.CreateCargo();
-				MoveCargo(airplane.m_Cargo.gameObject, airplane.m_CargoPoint1.position, "UnloadCaogoCompletePhase1");
+				MoveCargo(airplane.m_Cargo.gameObject, airplane.m_CargoPoint1.position, "UnloadCargoCompletePhase1");
 			}
 				
 			if (m_ReadyUnload)
@@ -171,7 +171,7 @@ namespace Airport2015.Gameplay
 		
 		public void LoadCargo(CarMachine_Loader machine)
 		{
-			MoveCargo(machine.m_Cargo.gameObject, airplane.m_CargoPoint1.position, "LoadCaogoCompletePhase1");
+			MoveCargo(machine.m_Cargo.gameObject, airplane.m_CargoPoint1.position, "LoadCargoCompletePhase1");
 			machine.StartLoadCargo(airplane);
 		}
 		
@@ -179,7 +179,7 @@ namespace Airport2015.Gameplay
 		{
 			m_ReadyUnload = false;
 			machine.StartUnloadCargo(airplane);
-			MoveCargo(machine.m_Cargo.gameObject, airplane.m_CargoPoint1.position, "UnloadCaogoCompletePhase2");
+			MoveCargo(machine.m_Cargo.gameObject, airplane.m_CargoPoint1.position, "UnloadCargoCompletePhase2");
 		}
 
 		private void MoveCargo(GameObject go, Vector3 pos, string cb)
@@ -187,26 +187,26 @@ namespace Airport2015.Gameplay
 			iTween.MoveTo(go, iTween.Hash("position", pos, "time", 3, "oncomplete", cb, "oncompletetarget", gameObject, "easetype", iTween.EaseType.linear));
 		}
 
-		private void LoadCaogoCompletePhase1()
+		private void LoadCargoCompletePhase1()
 		{
 			CarMachine_Loader machine = m_MinigameCar.GetComponent<CarMachine_Loader>();
 			machine.m_CargoMoving = false;
 				
-			MoveCargo(airplane.m_Cargo.gameObject, airplane.m_CargoPoint2.position, "LoadCaogoCompletePhase2");
+			MoveCargo(airplane.m_Cargo.gameObject, airplane.m_CargoPoint2.position, "LoadCargoCompletePhase2");
 		}
 			
-		private void LoadCaogoCompletePhase2()
+		private void LoadCargoCompletePhase2()
 		{
 			Destroy(airplane.m_Cargo.gameObject);
 			airplane.m_Cargo = null;
 		}
 
-		private void UnloadCaogoCompletePhase1()
+		private void UnloadCargoCompletePhase1()
 		{
 			m_ReadyUnload = true;
 		}
 			
-		private void UnloadCaogoCompletePhase2()
+		private void UnloadCargoCompletePhase2()
 		{
 			CarMachine_Loader machine = m_MinigameCar.GetComponent<CarMachine_Loader>();
 			machine.m_CargoMoving = false;
