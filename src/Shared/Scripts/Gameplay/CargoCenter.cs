@@ -80,7 +80,7 @@ public class CargoCenter : MonoBehaviour {
     protected virtual void MainGUI()
     {
     }
-    protected virtual void OnPopupRespone(bool flag)
+    protected virtual void OnPopupResponse(bool flag)
     {
     }
     protected virtual void StartLoading()
@@ -106,7 +106,7 @@ public class CargoCenter : MonoBehaviour {
     }
     protected virtual void AskQuestion(string title, string conect) 
     {
-        PopupManager.PopupHandler.AskQuestion(gameObject, title, conect, "OnPopupRespone");
+        PopupManager.PopupHandler.AskQuestion(gameObject, title, conect, "OnPopupResponse");
         if (enabled) {
             enabled = false;
         }

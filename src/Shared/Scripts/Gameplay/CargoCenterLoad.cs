@@ -54,7 +54,7 @@ public class CargoCenterLoad : CargoCenter {
     protected override void AddOperation(Operation operation) {
         base.AddOperation(operation);
     }
-    protected override void OnPopupRespone(bool flag)
+    protected override void OnPopupResponse(bool flag)
     {
         if (flag)
         {

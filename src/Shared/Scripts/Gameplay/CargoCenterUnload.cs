@@ -57,7 +57,7 @@ public class CargoCenterUnload : CargoCenter {
             enabled = false;
         }
     }
-    protected override void OnPopupRespone(bool flag)
+    protected override void OnPopupResponse(bool flag)
     {
         if (flag) {
             StartLoading ();
