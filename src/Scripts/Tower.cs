@@ -6,7 +6,7 @@ namespace Airport2015.Gameplay
 {
 	public class Tower : B2Base
 	{
-		public float nextCommunicataion;
+		public float nextCommunication;
 		
 		public List<Transform> speakers;
 		
@@ -21,11 +21,11 @@ namespace Airport2015.Gameplay
 				_visible = value;
 				if ( visible == false )
 				{
-					nextCommunicataion = -1;
+					nextCommunication = -1;
 				}
 				else if ( visible == isSwitchedOn )
 				{
-					nextCommunicataion = Time.time + Random.Range ( 5.0f, 10.0f );
+					nextCommunication = Time.time + Random.Range ( 5.0f, 10.0f );
 				}
 			}
 		}
@@ -39,7 +39,7 @@ namespace Airport2015.Gameplay
 		
 		public override void Init() 
 		{
-			nextCommunicataion = -1;
+			nextCommunication = -1;
 			
 			base.Init();
 			AddLookAt ();
@@ -59,10 +59,10 @@ namespace Airport2015.Gameplay
 		
 		private void Communication() 
 		{
-			if ( Time.time < nextCommunicataion )
+			if ( Time.time < nextCommunication )
 				return;
 			
-			nextCommunicataion = Time.time + Random.Range ( 1.0f, 5.0f );
+			nextCommunication = Time.time + Random.Range ( 1.0f, 5.0f );
 			var speakerID = Random.Range ( 0, speakers.Count );
 			var audioClip = world.audioManager.RandomCommunication ();
 			world.audioManager.Play ( audioClip, speakers[speakerID], false );
