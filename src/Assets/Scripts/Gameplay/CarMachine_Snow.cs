@@ -22,9 +22,9 @@ namespace Airport2015.Gameplay
 
 		protected bool m_InitHead;
 
-		public List<SnowCommunicator> m_ForwardComunicator;
+		public List<SnowCommunicator> m_ForwardCommunicator;
 
-		public List<SnowCommunicator> m_BackwardComunicator;
+		public List<SnowCommunicator> m_BackwardCommunicator;
 
 		public Collider m_HeadPhysicCollider;
 
@@ -36,11 +36,11 @@ namespace Airport2015.Gameplay
 			{
 				if (m_CarBase.m_MovingDirection == MoveDirection.BACKWARD)
 				{
-					return m_BackwardComunicator.ToArray();
+					return m_BackwardCommunicator.ToArray();
 				}
 				else if (m_CarBase.m_MovingDirection == MoveDirection.FORWARD)
 				{
-					return m_ForwardComunicator.ToArray();
+					return m_ForwardCommunicator.ToArray();
 				}
 				return new SnowCommunicator[0];
 			}
@@ -104,8 +104,8 @@ namespace Airport2015.Gameplay
 		public override void Init()
 		{
 			base.Init();
-			m_ForwardComunicator = new List<SnowCommunicator>();
-			m_BackwardComunicator = new List<SnowCommunicator>();
+			m_ForwardCommunicator = new List<SnowCommunicator>();
+			m_BackwardCommunicator = new List<SnowCommunicator>();
 			m_CarBase = transform.GetComponent<CarBase>();
 			InitHead();
 
@@ -141,11 +141,11 @@ namespace Airport2015.Gameplay
 			sc.m_Zero = zero;
 			if (dir == MoveDirection.FORWARD)
 			{
-				m_ForwardComunicator.Add(sc);
+				m_ForwardCommunicator.Add(sc);
 			}
 			else if (dir == MoveDirection.BACKWARD)
 			{
-				m_BackwardComunicator.Add(sc);
+				m_BackwardCommunicator.Add(sc);
 			}
 		}
 
@@ -187,7 +187,7 @@ namespace Airport2015.Gameplay
 				float ratioH = currH == 0 ? 0f : currH / totalH;
 				float snowPosH = -0.5f + ratioH * 1f;
 
-				foreach (SnowCommunicator addSnow in m_ForwardComunicator)
+				foreach (SnowCommunicator addSnow in m_ForwardCommunicator)
 				{
 					if (addSnow.m_AddSnow)
 					{
