@@ -110,8 +110,8 @@ namespace Airport2015.Gameplay
 
 			m_Wheel1.parent = m_Wheel2.parent = m_Head;
 
-			Transform[] m_TtrmBroomWheel = new Transform[2]{ m_Wheel1, m_Wheel2 };
-			m_BroomWheel = m_TtrmBroomWheel;
+			Transform[] m_TrmBroomWheel = new Transform[2]{ m_Wheel1, m_Wheel2 };
+			m_BroomWheel = m_TrmBroomWheel;
 
 			System.Collections.Generic.List<Transform> m_allWheels = new System.Collections.Generic.List<Transform>();
 			foreach (Transform element in m_CarBase.m_FrontWheels)
