@@ -351,7 +351,7 @@ namespace Airport2015.Gameplay {
 			return true;
 		}
 
-		Vector3[] GetConers( Collider c )
+		Vector3[] GetCorners( Collider c )
 		{
 			BoxCollider bc = (BoxCollider)c;
 
@@ -368,9 +368,9 @@ namespace Airport2015.Gameplay {
 			Vector3 wd = bc.transform.TransformPoint( center + d ); 
 			Vector3 we = bc.transform.TransformPoint( center + e ); 
 
-			Vector3[] conres = new Vector3[]{ wa,wb,wd,we };
+			Vector3[] corners = new Vector3[]{ wa,wb,wd,we };
 
-			return conres;
+			return corners;
 		}
 
 		Vector3 GetVertexByIndex( int idx )
@@ -430,7 +430,7 @@ namespace Airport2015.Gameplay {
 		// find snow near by car
 		int[] FindRelatedIndexs( Collider c )
 		{
-			Vector3[] coners = GetConers( c );
+			Vector3[] coners = GetCorners( c );
 
 			Vector3 upleft = transform.InverseTransformPoint( coners[0] );
 			Vector3 downright = transform.InverseTransformPoint( coners[0] );
