@@ -320,23 +320,23 @@ namespace Airport2015.Gameplay {
 			return v2ColRow.x > m_Colume/3 && v2ColRow.x < m_Colume - m_Colume/3;
 		}
 		
-		bool IsPointInside( Vector3[] coners, Vector3 pt )
+		bool IsPointInside( Vector3[] corners, Vector3 pt )
 		{
-			for( int i=0; i<coners.Length;i++)
+			for( int i=0; i<corners.Length;i++)
 			{
-				coners[i].y = 0;
+				corners[i].y = 0;
 			}
 			pt.y = 0;
 
 			int count = 0;
-			for( int i=0;i<coners.Length;i++)
+			for( int i=0;i<corners.Length;i++)
 			{
-				for( int j=0;j<coners.Length;j++)
+				for( int j=0;j<corners.Length;j++)
 				{
 					if ( i == j ) continue;
 
-					Vector3 v1 = Vector3.Normalize(coners[j] - coners[i] );
-					Vector3 v2 = Vector3.Normalize(pt - coners[i]);
+					Vector3 v1 = Vector3.Normalize(corners[j] - corners[i] );
+					Vector3 v2 = Vector3.Normalize(pt - corners[i]);
 					float v = Vector3.Dot( v1, v2 );
 					if ( v < 0 ) {
 						count ++;
@@ -430,12 +430,12 @@ namespace Airport2015.Gameplay {
 		// find snow near by car
 		int[] FindRelatedIndexs( Collider c )
 		{
-			Vector3[] coners = GetCorners( c );
+			Vector3[] corners = GetCorners( c );
 
-			Vector3 upleft = transform.InverseTransformPoint( coners[0] );
-			Vector3 downright = transform.InverseTransformPoint( coners[0] );
+			Vector3 upleft = transform.InverseTransformPoint( corners[0] );
+			Vector3 downright = transform.InverseTransformPoint( corners[0] );
 
-			foreach( Vector3 v3 in coners )
+			foreach( Vector3 v3 in corners )
 			{
 				Vector3 l3 = transform.InverseTransformPoint( v3 );
 				upleft.x = Mathf.Min( upleft.x, l3.x );
@@ -457,7 +457,7 @@ namespace Airport2015.Gameplay {
 					Vector3 tar = GetVertexByColRow( h, v );
 					if ( tar == Infinity ) {continue;}
 					Vector3 tarWorld = transform.TransformPoint( tar );
-					if( IsPointInside( coners, tarWorld ) )
+					if( IsPointInside( corners, tarWorld ) )
 					{
 						indexs.Add( GetIndexByColRow( h, v ) );
 
