@@ -83,7 +83,7 @@ namespace Airport2015.Tests {
       Assert.Equal (0f, TaskOf (Task.Type.JetBridge).percentage);
     }
 
-    // At a C550 (or 737) the truck only loads, for its 10 s (Catering.cs:321 waits on Time.time for a deadline made of World.time).
+    // At a C550 (or 737) the truck only loads, for its 10 s (Minigame/Catering.cs:320 waits on Time.time for a deadline made of World.time).
     [Fact]
     public void CateringAtAC550LoadsForTenSeconds () {
       Begin ("AB 0012");

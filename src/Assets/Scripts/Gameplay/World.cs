@@ -1,642 +1,818 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
+using System.Collections;
+using System.Collections.Generic;
 
-using Airport2015.Data;
-using Airport2015.Data.XML;
-using Airport2015.Gameplay.Dynamic;
-using Airport2015.Gameplay.Mission;
-using Airport2015.Gameplay.Minigame;
 using Airport2015.Gameplay.UI;
 using Airport2015.Gameplay.UI.Minimap;
-using Airport2015.Gameplay.Visuals;
+using Airport2015.Gameplay.Audio;
+
+using Airport2015.Gameplay.Capture;
 
 namespace Airport2015.Gameplay {
     public partial class World : B2Base {
+        // Session
+        private static World g_World;
 
-        public void AddBusStation (Operation _operation) {
-            GameObject gameObject = new GameObject();
-            string append = _operation.gate.purpose == Gate.Purpose.Arrival ? "DropOff" : "Board";
-            gameObject.name = "BusStation [" + append + "] (" + gameObject.GetHashCode() + ")";
+        // Global
+        public static float time = 0.0f;
 
-            Vector3 basePosition = (platform == Platform.PC) ? new Vector3(44.0f, 0.0f, 190.0f) : new Vector3(215.0f, 0.0f, 190.0f);
-            Vector3 baseRotation = (platform == Platform.PC) ? new Vector3(0.0f, 0.0f, 0.0f) : new Vector3(0.0f, 0.0f, 0.0f);
-            Dynamic.BusStation busStation = gameObject.AddComponent<Dynamic.BusStation>();
-            busStation.world = this;
-            busStation.operation = _operation;
-            switch (_operation.gate.purpose) {
-            case Gate.Purpose.Arrival: {
-                busStation.type = Dynamic.BusStation.Type.DropOff;
-                busStation.rotation = baseRotation;
-                busStation.position = basePosition + busStation.transform.right * -6.0f;
-                break;
+        // Local
+        private Phase _phase = Phase.None; // Help property 'phase' to prevent calling function for setting inital value.
+        public Period period;
+
+        // Weather
+        public Visuals.Weather weather;
+
+        // Player's car object
+        public List<GameObject> playerCarObjs;
+
+        // Vehicle
+        public List<Dynamic.Vehicle> vehicles;
+        public Dynamic.Vehicle vehicle;
+        public List<Dynamic.Vehicle> decorationVehicles;
+        public List<Dynamic.Vehicle> exhibits;
+
+        // Airplane
+        public List<Dynamic.Airplane> airplanes;
+
+        // Gates
+        public List<Gate> zoneAGates = null;
+        public List<Gate> zoneBGates = null;
+        public List<Gate> zoneCGates = null;
+
+        // Snow
+        public List<B2Transform> snowTransforms;
+        public Transform m_Snow = null;
+
+        // Mission
+        public List<Mission.InProgress> missions;
+
+        // Driver handles controlling car
+        public CarDriver m_ControllingDriver = null;
+
+        // Manager
+        public UI.Manager uiManager = null;
+        public Tutorial.Manager tutorialManager = null;
+        public UI.ParticleSystem uiParticleSystem = null;
+        public Trash trash = null;
+
+        public TooltipBox tooltipBox = null;
+
+        // Message
+        public string message = null;
+        public GUIStyle messageStyle = null;
+
+        // IOS App Note1 - Switch Car Enable
+        public bool m_SwitchCarEnable = false;
+
+        // DEBUG
+        public string debugMessage = null;
+
+        // Rays
+        public List<Reflection> reflections;
+        public List<Spot> spots;
+        public List<BoxCollider> bounds;
+
+        // Managers
+        public Traffic.Manager trafficManager;
+        public Mission.Manager missionManager;
+
+        // Tower
+        public Tower tower;
+
+        // Garage
+        public Dynamic.Garage garage;
+
+        // Human
+        public Human human;
+
+        // Boxes
+        public LoadingBox loadingBox;
+
+        // Capture
+        public Airport2015.Gameplay.Capture.B2Camera b2Camera;
+
+        public B2Input b2Input;
+
+        // Audio
+        public Audio.Manager audioManager;
+        public Audio.RadioPlayer radioPlayer;
+
+        // UI
+        public ScreenCapture screenCapture;
+
+        // Clouds
+        public List<Visuals.Cloud> clouds;
+
+        // Objects
+        public List<Dynamic.JetBridge> jetBridges;
+        public List<Dynamic.CargoCenter> cargoCenters;
+        public List<Dynamic.BusStation> busStations;
+
+        // Minigame
+        public List<Minigame.Base> minigames;
+
+        // WeatherSystem+
+        public UniStormWeatherSystem_C weatherSystem;
+        public float weatherTime = 0;
+        public float nextWeatherUpdate = 0;
+
+        // Sign
+        public string _coinSign = null;
+
+        // Control
+        public string control;
+
+        // Constant
+        public float cameraOriginalRotY = 0.0f;
+
+        // Parking lot
+        public List<Dynamic.ParkingLot> parkingLots;
+
+        // API Manager
+        public Airport2015.API.Manager apiManager;
+
+        public KeepOut keepOut;
+        public List<GameObject> boundObjs;
+        public List<GameObject> nearBoundObjs;
+        public Phase prevPhase = Phase.None;
+
+        // Close loading message
+        private bool _isGameInit = false;
+
+        // default
+        public int weatherMode = 0;
+
+        // Halo
+        public B2Halo halos;
+
+        // GlobalControl +
+
+        public static World Global {
+            get {
+                if(g_World == null) {
+                    GameObject obj = new GameObject("World");
+                    g_World = obj.AddComponent<World>();
+                }
+                return g_World;
             }
-            case Gate.Purpose.Departure: {
-                busStation.type = Dynamic.BusStation.Type.Board;
-                busStation.rotation = baseRotation;
-                busStation.position = basePosition + busStation.transform.right * 6.0f;
-                break;
-            }}
-            busStation.Init();
-            busStations.Add(busStation);
         }
 
-        public void RemoveBusStation (Dynamic.BusStation busStation) {
-            busStation.Terminate();
-            GameObject gameobject = busStation.gameObject;
-            busStations.Remove(busStation);
-            Destroy(busStation);
-            Destroy(gameobject);
-        }
+        // Variables
 
-        public void AddCargoCenter (Operation _operation) {
-            GameObject gameObject = new GameObject();
-            string append = _operation.gate.purpose == Gate.Purpose.Arrival ? "Unload" : "Load";
-            gameObject.name = "CargoCenter[" + append + "] (" + gameObject.GetHashCode() + ")";
-            Dynamic.CargoCenter cargoCenter = gameObject.AddComponent<Dynamic.CargoCenter>();
-            cargoCenter.world = this;
-            cargoCenter.operation = _operation;
-            switch (_operation.gate.purpose) {
-            case Gate.Purpose.Arrival: {
-                cargoCenter.type = Dynamic.CargoCenter.Type.Unload;
-                cargoCenter.position = new Vector3(50.5f, 0.0f, 190.0f);
-                cargoCenter.rotation = Vector3.zero;
-                break;
-            }
-            case Gate.Purpose.Departure: {
-                cargoCenter.type = Dynamic.CargoCenter.Type.Load;
-                cargoCenter.position = new Vector3(50.5f, 0.0f, 181.0f);
-                cargoCenter.rotation = Vector3.zero;
-                break;
-            }}
-            cargoCenter.Init();
-            cargoCenters.Add(cargoCenter);
-        }
-
-        public void RemoveCargoCenter (Dynamic.CargoCenter _cargoCenter) {
-            _cargoCenter.Terminate();
-            GameObject gameobject = _cargoCenter.gameObject;
-            cargoCenters.Remove(_cargoCenter);
-            Destroy(_cargoCenter);
-            Destroy(gameobject);
-        }
-
-        public void AddDummys () {
-            foreach (Mission.Base mission in missionManager.missions) {
-                Operation _operation = mission.FindOperation(Operation.Location.Terminal);
-                if (_operation != null) {
-                    AddAirplane(_operation);
+        public Platform platform {
+            get {
+                switch(Application.platform) {
+                    case RuntimePlatform.IPhonePlayer:
+                    case RuntimePlatform.Android:
+                        return Platform.Mobile;
+                    default:
+                        return Platform.PC;
                 }
             }
         }
 
-        public void AddDummy (Operation operation) {
-            Vector3 position = operation.gate.position + new Vector3(-5.0f, 7.5f, -15.0f);
-            Vector3 angle = operation.gate.rotation + new Vector3(20.0f, 20.0f, 0.0f);
-            AddDummyAirplane(operation, operation.gate);
-        }
-
-        public void AddDummyAirplane (Operation operation, Gate gate) {
-            string path = directory;
-            switch (operation.vehicleType) {
-            case Dynamic.Vehicle.Type.Jumbo747: {
-                path += "B747";
-                break;
-            }
-            case Dynamic.Vehicle.Type.Jumbo737: {
-                path += "B737";
-                break;
-            }
-            case Dynamic.Vehicle.Type.AirbusA380: {
-                path += "A380";
-                break;
-            }
-            case Dynamic.Vehicle.Type.JetC550: {
-                path += "C550";
-                break;
-            }}
-            GameObject instance = Instantiate(Resources.Load(path)) as GameObject;
-            instance.transform.position = (operation.HasTask(Task.Type.Passenger) == true) ? gate.position + new Vector3(0.0f, 0.0f, -5.0f) : gate.position;
-            instance.transform.eulerAngles = gate.rotation;
-        }
-
-        public void RemoveDummyAirplanes (Gate gate) {
-            for (int i = (gate.airplanes.Count -1); i >= 0; --i) {
-                Dynamic.Airplane airplane = gate.airplanes[i];
-                GameObject gameobject = airplane.gameObject;
-                gate.Remove(airplane);
-                minimap.RemoveMarks(gameobject);
-                Destroy(airplane);
-                Destroy(gameobject);
+        public string directory {
+            get {
+                string directory = platform == Platform.PC ? "PC/Prefabs/" : "iOS/Prefabs/";
+                return directory;
             }
         }
 
-        public void AddAirplane (Operation _operation) {
-            string path = directory;
-            switch (_operation.vehicleType) {
-            case Vehicle.Type.Jumbo747: {
-                path += "B747";
-                break;
-            }
-            case Vehicle.Type.Jumbo737: {
-                path += "B737";
-                break;
-            }
-            case Vehicle.Type.AirbusA380: {
-                path += "A380";
-                break;
-            }
-            case Vehicle.Type.AirbusA380F: {
-                path += "A380F";
-                break;
-            }
-            case Vehicle.Type.JetC550: {
-                path += "C550";
-                break;
-            }}
-            Properties.Vehicle vehicleProperties = Data.XML.Manager.Global.ReadPropertiesVehicle(_operation.vehicleType.ToString());
-            GameObject instance = Instantiate(Resources.Load(path)) as GameObject;
-            instance.name = instance.name.Replace("(Clone)", string.Empty) + " [" + _operation.gate.id + "] (" + instance.GetHashCode() + ")";
-            instance.tag = "Airplane";
-            switch (_operation.vehicleType) {
-            case Vehicle.Type.Jumbo747: {
-                instance.transform.position = _operation.gate.position + new Vector3(0.0f, 0.0f, -3.0f);
-                break;
-            }
-            case Vehicle.Type.Jumbo737:
-            case Vehicle.Type.AirbusA380:
-            case Vehicle.Type.AirbusA380F:
-            case Vehicle.Type.JetC550: {
-                instance.transform.position = _operation.gate.position + new Vector3(0.0f, 0.0f, -5.0f);
-                break;
-            }}
-            instance.transform.eulerAngles = _operation.gate.rotation;
-            Dynamic.Airplane airplane = null;
-            switch (_operation.vehicleType) {
-            case Vehicle.Type.Jumbo747: {
-                airplane = instance.AddComponent<Jumbo747>();
-                break;
-            }
-            case Vehicle.Type.Jumbo737: {
-                airplane = instance.AddComponent<Jumbo737>();
-                break;
-            }
-            case Vehicle.Type.AirbusA380: {
-                airplane = instance.AddComponent<Airbus380>();
-                break;
-            }
-            case Vehicle.Type.AirbusA380F: {
-                airplane = instance.AddComponent<Airbus380F>();
-                break;
-            }
-            case Vehicle.Type.JetC550: {
-                airplane = instance.AddComponent<JetC550>();
-                break;
-            }}
-            _operation.airplane = airplane;
-            airplane.world = this;
-            airplane.operation = _operation;
-            airplane.type = _operation.vehicleType;
-            airplane.Init();
-            airplane.SetProperties(vehicleProperties);
-            airplane.driver.TurnOnEngine();
-            airplanes.Add(airplane);
+        // Driver
 
-            // Minimap?
-            switch (airplane.type) {
-            case Vehicle.Type.Jumbo747:
-            case Vehicle.Type.AirbusA380:
-            case Vehicle.Type.AirbusA380F: {
-                minimap.AddMark(airplane.gameObject, Resources.Load<Sprite>("UI/Minimap/minimap_aircraftA_mission"), Mark.Type.Vehicle, Mark.Orientation.Relative, new Vector2(0.5f, 0.5f));
-                break;
+        public static CarDriver CurrDriver {
+            get {
+                return Global.m_ControllingDriver;
             }
-            case Vehicle.Type.JetC550:
-            case Vehicle.Type.Jumbo737: {
-                minimap.AddMark(airplane.gameObject, Resources.Load<Sprite>("UI/Minimap/minimap_aircraftB_mission"), Mark.Type.Vehicle, Mark.Orientation.Relative, new Vector2(0.5f, 0.5f));
-                break;
-            }}
-            ObjectManager.SetLayer(instance.transform, "Default");
-
         }
 
-        public void RemoveAirplane (Operation _operation) {
-            Dynamic.Airplane airplane = _operation.airplane;
-            RemoveAirplane(airplane);
-        }
-        public void RemoveAirplane (Dynamic.Airplane _airplane) {
-            _airplane.Terminate();
-            GameObject gameobject = _airplane.gameObject;
-            airplanes.Remove(_airplane);
-            Destroy(_airplane);
-            Destroy(gameobject);
-        }
+        // Phase
 
-        // MiniGame
-        public virtual void AddMinigames () {
-            GameObject gameobject = new GameObject("Minigames");
-            gameobject.transform.parent = transform;
-            gameobject.transform.localPosition = Vector3.zero;
-            gameobject.transform.localEulerAngles = Vector3.zero;
-            gameobject.transform.localScale = Vector3.one;
-
-
-        }
-        public virtual void RemoveMinigame (Minigame.Base _minigame) {
-            _minigame.Terminate();
-            GameObject gameobject = _minigame.gameObject;
-            minigames.Remove(_minigame);
-            Destroy(_minigame);
-            Destroy(gameobject);
-            if (minigames.Count > 0) {
-                return;
+        public Phase phase {
+            get {
+                return this._phase;
             }
-            Destroy(transform.Find("Minigames").gameObject);
+            set {
+                /*
+                *   Attention!!
+                *   
+                *   phase = Property, _phase = Value
+                */
+                switch(phase) {
+                    case Phase.Tower:
+                        this.tower.visible = false;
+                        break;
+                }
 
+                Debug.Log("World.Phase: " + value);
+                this._phase = value;
+                switch(phase) {
+                    case Phase.Mission:
+                    case Phase.Garage:
+                        Camera.main.fieldOfView = 60.0f;
+                        switch(platform) {
+                            case Platform.PC:
+                                Camera.main.nearClipPlane = 0.01f;
+                                Camera.main.farClipPlane = 3000.0f;
+                                break;
+                            case Platform.Mobile:
+                                Camera.main.nearClipPlane = 0.01f;
+                                Camera.main.farClipPlane = 500.0f;
+                                break;
+                        }
+                        break;
+                    case Phase.LevelMap:
+                        Camera.main.fieldOfView = 60.0f;
+                        Camera.main.nearClipPlane = 0.01f;
+                        Camera.main.farClipPlane = 3000.0f;
+                        break;
+                    case Phase.Tower:
+                        this.tower.visible = true;
+                        Camera.main.fieldOfView = 40.0f;
+                        Camera.main.nearClipPlane = 0.01f;
+                        Camera.main.farClipPlane = 3000.0f;
+                        break;
+                }
+            }
         }
-        public void AddSnow (Operation operation) {
-            Vector3[] positions = new Vector3[] {
-                new Vector3(319.5f, 0.0f, 170.0f),
-                new Vector3(319.5f, 0.0f, 140.0f),
-                new Vector3(319.5f, 0.0f, 110.0f)
-            };
-            GameObject gameobject = new GameObject();
-            gameobject.name = "Snow (" + gameobject.GetHashCode() + ")";
-            gameobject.transform.parent = transform.Find("Minigames");
-            int i = UnityEngine.Random.Range(0, positions.Length);
-            gameobject.transform.position = positions[i];
-            gameobject.transform.eulerAngles = Vector3.zero;
-            gameobject.transform.localScale = Vector3.one;
-            Minigame.Snow minigame = gameobject.AddComponent<Minigame.Snow>();
-            minigame.world = this;
-            minigame.operation = operation;
-            minigame.taskType = Task.Type.Snow;
-            minigame.Init();
-            minigames.Add(minigame);
-            // Mounds
-            float sideLength = minigame.width * minigame.interval / 2.0f;
-            Vector3 centerCoordinates = positions[i] + new Vector3(sideLength, 0, sideLength);
-            for (int j = 0; j < 50; ++j) {
-                float distance = float.NaN;
-                Vector2 coordinates;
-                Vector3 position;
-                do {
-                    coordinates = UnityEngine.Random.insideUnitCircle * (sideLength * 1.5f);
-                    position = centerCoordinates + new Vector3(coordinates.x, 0.0f, coordinates.y);
-                    distance = Vector3.Distance(centerCoordinates, position);
-                } while (distance < sideLength);
-                AddSnowMound(position, UnityEngine.Random.Range(0.0f, 360.0f), UnityEngine.Random.Range(5, 10), UnityEngine.Random.Range(5, 10));
+
+        // Manager functions
+
+        public Dynamic.Vehicle FindVehicle(Dynamic.Vehicle.Type _vehicleType) {
+            return this.vehicles.Find(_vehicle => {
+                return _vehicle.type == _vehicleType;
+            });
+        }
+
+        public CarDriver GetDriver(CarType carType) {
+            foreach(GameObject obj in playerCarObjs) {
+                CarDriver driver = obj.GetComponent<CarDriver>();
+                if(driver.m_CarBase.m_CarType == carType) {
+                    return driver;
+                }
             }
 
-        }
-        public void RemoveSnow () {
-            Minigame.Snow minigame = FindMinigame(Task.Type.Snow) as Minigame.Snow;
-            minigame.Terminate();
-            GameObject gameobject = minigame.gameObject;
-            minigames.Remove(minigame);
-            Destroy(minigame);
-            Destroy(gameobject);
-            RemoveSnowMounds();
-        }
-        public void AddSnowMound (Vector3 _position, float _rotation, int _width, int _depth) {
-            GameObject parent = (GameObject.Find("SnowMounds") == null) ? new GameObject("SnowMounds") : GameObject.Find("SnowMounds");
-            GameObject gameobject = new GameObject();
-            gameobject.name = "SnowMound (" + gameobject.GetHashCode() + ")";
-            gameobject.transform.SetParent(parent.transform, false);
-            gameobject.transform.position = _position;
-            gameobject.transform.eulerAngles = new Vector3(0.0f, _rotation, 0.0f);
-            gameobject.transform.localScale = Vector3.one;
-            SnowMound snowMounds = gameobject.AddComponent<SnowMound>();
-            snowMounds.world = this;
-            snowMounds.width = _width;
-            snowMounds.depth = _depth;
-            snowMounds.Init();
+            return null;
         }
 
-        public void RemoveSnowMounds () {
-            GameObject parent = (GameObject.Find("SnowMounds") == null) ? new GameObject("SnowMounds") : GameObject.Find("SnowMounds");
-            Destroy(parent);
+        /*
+        *   @ Retun first object
+        */
+        public Dynamic.Vehicle FindExhibit(Dynamic.Vehicle.Type type) {
+            return this.exhibits.Find(vehicle => {
+                return vehicle.type == type;
+            });
         }
 
-        public void ApplyOperation (Operation operation) {
-            uiManager.AddOperationTab(operation);
-            switch (operation.location) {
-            case Operation.Location.Airport: {
-                AddSnow(operation);
-                break;
+        public Dynamic.Airplane FindAirplane(Mission.Operation operation) {
+            return this.airplanes.Find(airplane => {
+                return airplane.operation == operation;
+            });
+        }
+
+        public Gate FindGate(string id) {
+            return this.zoneBGates.Find(gate => {
+                return gate.id == id;
+            });
+        }
+
+        public Mission.InProgress FindMission(string id) {
+            return this.missions.Find(mission => {
+                return mission.id == id;
+            });
+        }
+
+        public Mission.InProgress FindMission(Mission.Operation operation) {
+            return this.missions.Find(mission => {
+                return mission.HasOperation(operation) == true;
+            });
+        }
+
+        public Mission.InProgress mission {
+            get {
+                int lastIndex = missions.Count - 1;
+                return lastIndex == -1 ? null : missions[lastIndex];
             }
-            case Operation.Location.Terminal: {
-                Dynamic.Airplane airplane = FindAirplane(operation);
-                airplane.AddMinigames();
-                minimap.RemoveMarks(airplane.gameObject);
-                switch (airplane.type) {
-                case Vehicle.Type.Jumbo747:
-                case Vehicle.Type.AirbusA380:
-                case Vehicle.Type.AirbusA380F: {
-                    minimap.AddMark(airplane.gameObject, Resources.Load<Sprite>("UI/Minimap/minimap_aircraftA_WIP"), Mark.Type.Vehicle, Mark.Orientation.Relative, new Vector2(0.5f, 0.5f));
+        }
+
+        public bool hasTutorial {
+            get {
+                return this.tutorialManager == null ? false : this.tutorialManager.steps.Count > 0;
+            }
+        }
+
+        public void ShowMessage(string message) {
+            this.message = message;
+        }
+
+        public void ShowDebug(string debugMessage) {
+            this.debugMessage = debugMessage + " (" + Time.time + ")";
+        }
+
+        public Body minimap {
+            get {
+                return this.uiManager.minimap;
+            }
+        }
+
+        public Dynamic.CargoCenter FindCargoCenter(Dynamic.CargoCenter.Type _type) {
+            return this.cargoCenters.Find(_cargoCenter => {
+                return _cargoCenter.type == _type;
+            });
+        }
+
+        public Dynamic.BusStation FindBusStations(Dynamic.BusStation.Type type) {
+            return this.busStations.Find(busStation => {
+                return busStation.type == type;
+            });
+        }
+
+        public Minigame.Base FindMinigame(Mission.Task.Type type) {
+            return this.minigames.Find(minigame => {
+                return minigame.taskType == type;
+            });
+        }
+
+        // Every minigame: the world's own and those of the airplanes, vehicles, cargo centres and bus stations
+        public List<Minigame.Base> allMinigames {
+            get {
+                List<Minigame.Base> all = new List<Minigame.Base>(this.minigames);
+                this.airplanes.ForEach(airplane => all.AddRange(airplane.minigames));
+                this.vehicles.ForEach(vehicle => all.AddRange(vehicle.minigames));
+                this.cargoCenters.ForEach(cargoCenter => all.AddRange(cargoCenter.minigames));
+                this.busStations.ForEach(busStation => all.AddRange(busStation.minigames));
+                return all;
+            }
+        }
+
+        public string coinSign {
+            get {
+                if(this._coinSign == null) {
+                    this._coinSign = Data.XML.Manager.Global.localization["Euro_Sign"] + " ";
+                }
+                return this._coinSign;
+            }
+        }
+
+        // Current Missions
+
+        public bool isTutorial {
+            get {
+                return mission.id == "AB 0001" || mission.id == "IS 0001";
+            }
+        }
+
+        public bool isDaytime {
+            get {
+                if(this.weatherSystem != null) {
+                    return this.weatherSystem.hourCounter >= 9 && this.weatherSystem.hourCounter < 20;
+                }
+
+                System.DateTime dt = System.DateTime.Now;
+                return dt.Hour > 9 && dt.Hour < 20;
+            }
+        }
+
+        public bool isNighttime {
+            get {
+                return !isDaytime;
+            }
+        }
+
+        private GameObject[] GetObjectsWithTag(string tag) {
+            GameObject[] gameObjects = GameObject.FindGameObjectsWithTag(tag);
+            if(gameObjects != null) {
+                for(int i = 0; i < gameObjects.Length; i++) {
+                    for(int j = 0; j < gameObjects.Length; j++) {
+                        if(i == j) {
+                            continue;
+                        }
+
+                        if(string.Compare(gameObjects[i].name, gameObjects[j].name) < 0) {
+                            GameObject gameObject = gameObjects[i];
+                            gameObjects[i] = gameObjects[j];
+                            gameObjects[j] = gameObject;
+                        }
+                    }
+                }
+            }
+
+            return gameObjects;
+        }
+
+        public bool isGameInit {
+            get {
+                return this._isGameInit;
+            }
+            set {
+                this._isGameInit = value;
+                if(this._isGameInit == true && this.weatherSystem != null) {
+                    weatherSystem.windSound.audio.Play();
+                    weatherSystem.windSnowSound.audio.Play();
+                    weatherSystem.rainSound.audio.Play();
+                }
+            }
+        }
+
+        // WeatherSystem -
+
+        // Event Function
+
+        private void OnApplicationQuit() {
+            if(missions.Count > 0) {
+                Data.XML.Manager.Global.WritePreferences(Data.Preferences.Global.id);
+            }
+        }
+
+        // LifeCyclus 
+
+        private void Awake() {
+            this.reflections = new List<Reflection>();
+            this.clouds = new List<Visuals.Cloud>();
+            this.spots = new List<Spot>();
+            this.jetBridges = new List<Dynamic.JetBridge>();
+            this.vehicles = new List<Dynamic.Vehicle>();
+            this.exhibits = new List<Dynamic.Vehicle>();
+            this.decorationVehicles = new List<Dynamic.Vehicle>();
+            this.airplanes = new List<Dynamic.Airplane>();
+            this.cargoCenters = new List<Dynamic.CargoCenter>();
+            this.busStations = new List<Dynamic.BusStation>();
+            this.missions = new List<Mission.InProgress>();
+            this.minigames = new List<Minigame.Base>();
+            this.parkingLots = new List<Dynamic.ParkingLot>();
+
+            // Keep Out
+            this.boundObjs = new List<GameObject>();
+            this.nearBoundObjs = new List<GameObject>();
+        }
+
+        // Init
+
+        public override void Init() {
+            World.g_World = this;
+
+            phase = Phase.None;
+
+            SetQuality();
+
+            this.isGameInit = false;
+
+            Debug.Log("Init");
+
+            AddLoadingBox();
+
+            AddAudioManager();
+            AddUIManager();
+            AddB2Input();
+            AddCameras();
+            AddRadioPlayer();
+
+            Airport2015.B2Transitions.Manager.Init();
+
+            Data.Preferences.Global.Init();
+            Data.XML.Manager.Global.ReadSettings();
+
+            float waitTime = UnityEngine.Random.Range(1.0f, 3.0f);
+
+            StartCoroutine("StartGame", waitTime);
+            StartCoroutine("WaitAndFading", waitTime);
+        }
+
+        // Screen Capture
+
+        public void AddScreenCapture() {
+            GameObject monoBehaviourObj = new GameObject();
+            monoBehaviourObj.name = "ScreenCapture";
+            this.screenCapture = monoBehaviourObj.AddComponent<ScreenCapture>();
+            this.screenCapture.world = this;
+            this.screenCapture.position = Vector2.zero;
+            this.screenCapture.size = new Vector2(MultipleScreens.width, MultipleScreens.height);
+            this.screenCapture.pivot = SpriteAlignment.TopLeft;
+            this.screenCapture.Init();
+        }
+
+        public void RemoveScreenCapture() {
+            GameObject monoBehaviourObj = this.screenCapture.gameObject;
+            this.screenCapture = null;
+
+            GameObject.Destroy(screenCapture);
+            GameObject.Destroy(monoBehaviourObj);
+        }
+
+        // Loading Box
+
+        public void AddLoadingBox() {
+            GameObject monoBehaviourObj = new GameObject();
+            monoBehaviourObj.name = "LoadingBox";
+            this.loadingBox = monoBehaviourObj.AddComponent<LoadingBox>();
+            this.loadingBox.world = this;
+            this.loadingBox.position = MultipleScreens.center;
+            this.loadingBox.size = new Vector2(MultipleScreens.width, MultipleScreens.height);
+            this.loadingBox.pivot = SpriteAlignment.Center;
+            this.loadingBox.Init();
+        }
+
+        public void RemoveLoadingBox() {
+            GameObject monoBehaviourObj = this.loadingBox.gameObject;
+            this.loadingBox = null;
+
+            GameObject.Destroy(this.loadingBox);
+            GameObject.Destroy(monoBehaviourObj);
+        }
+
+        // Fading Box
+
+        public void AddFadingBox() {
+            Texture2D[] textures = null;
+            textures = new Texture2D[] { Resources.Load("Fading/fade_effect_black_inner") as Texture2D, Resources.Load("Fading/fade_effect_black_outer") as Texture2D };
+            AddFadingBox(textures, null, null, null, null);
+        }
+
+        public void AddFadingBox(float[] _startDelays, float[] _durations) {
+            Texture2D[] textures = null;
+            textures = new Texture2D[] { Resources.Load("Fading/fade_effect_black_inner") as Texture2D, Resources.Load("Fading/fade_effect_black_outer") as Texture2D };
+            AddFadingBox(textures, _startDelays, _durations, null, null);
+        }
+
+        public void AddFadingBox(Texture2D[] _textures, float[] _startDelays = null, float[] _durations = null, Vector2[] _birthSize = null, Vector2[] _deathSize = null) {
+            _startDelays = _startDelays == null ? new float[] { 0.0f, 1.95f } : _startDelays;
+            _durations = _durations == null ? new float[] { 2.0f, 2.0f } : _durations;
+            _birthSize = _birthSize == null ? new Vector2[] { new Vector2(0, 0), new Vector2(MultipleScreens.width, MultipleScreens.width) } : _birthSize;
+            _deathSize = _deathSize == null ? new Vector2[] { new Vector2(MultipleScreens.width, MultipleScreens.width) * 5, new Vector2(MultipleScreens.width, MultipleScreens.width) * 10 } : _deathSize;
+
+            GameObject boxLoaderObj = new GameObject();
+            boxLoaderObj.name = "FadingBox (" + boxLoaderObj.GetHashCode() + ")";
+
+            Fading.Box fadingBox = boxLoaderObj.AddComponent<Fading.Box>();
+            fadingBox.world = this;
+            fadingBox.position = Vector2.zero;
+            fadingBox.size = new Vector2(MultipleScreens.width, MultipleScreens.height);
+            fadingBox.pivot = SpriteAlignment.TopLeft;
+            fadingBox.textures = _textures;
+            fadingBox.startDelays = _startDelays;
+            fadingBox.durations = _durations;
+            fadingBox.birthSize = _birthSize;
+            fadingBox.deathSize = _deathSize;
+            fadingBox.Init();
+        }
+
+        public void RemoveFadingBox(Fading.Box _fadingBox) {
+            GameObject monoBehaviourObj = _fadingBox.gameObject;
+            _fadingBox = null;
+
+            GameObject.Destroy(_fadingBox);
+            GameObject.Destroy(monoBehaviourObj);
+        }
+
+        // Camera
+
+        public void SetCamera() {
+            GameObject playerCamObj = Camera.main.gameObject;
+            this.b2Camera = playerCamObj.AddComponent<B2Camera>();
+            this.b2Camera.world = this;
+            this.b2Camera.Init();
+        }
+
+        public void AddCameras() {
+            AddMainCamera();
+        }
+
+        public void AddMainCamera() {
+            switch(platform) {
+                case Platform.PC:
+                    Camera.main.clearFlags = CameraClearFlags.Depth;
                     break;
-                }
-                case Vehicle.Type.JetC550:
-                case Vehicle.Type.Jumbo737: {
-                    minimap.AddMark(airplane.gameObject, Resources.Load<Sprite>("UI/Minimap/minimap_aircraftB_WIP"), Mark.Type.Vehicle, Mark.Orientation.Relative, new Vector2(0.5f, 0.5f));
-                    // BusStation
-                    if (operation.HasTask(Task.Type.Passenger) == true) {
-                        AddBusStation(operation);
+                case Platform.Mobile:
+                    Camera.main.clearFlags = CameraClearFlags.Skybox;
+                    break;
+            }
+
+            Camera.main.depth = 1;
+            Camera.main.cullingMask = ~(1 << LayerMask.NameToLayer("Background"));
+
+            this.b2Camera = Camera.main.gameObject.AddComponent<B2Camera>();
+            this.b2Camera.world = this;
+            this.b2Camera.Init();
+            this.b2Camera.mode = B2Camera.Mode.Fixed;
+            this.b2Camera.yawRange = new B2Range(-10.0f, 10.0f);
+            this.b2Camera.yaw = 0.0f;
+            this.b2Camera.distanceRange = new B2Range(0.0f, 0.0f);
+            this.b2Camera.direction = RelativeDirection.Forward;
+            this.b2Camera.Focus(new Vector3(215f, 3, 170f), new Vector3(0, 340, 0), true);
+        }
+
+        public void AddBackgroundCamera() {
+            GameObject playerCamObj = Camera.main.gameObject;
+
+            GameObject bgDummyObj = new GameObject("BackgroundCamera");
+            bgDummyObj.transform.parent = playerCamObj.transform;
+            bgDummyObj.transform.localPosition = Vector3.zero;
+            bgDummyObj.transform.localEulerAngles = Vector3.zero;
+            bgDummyObj.transform.localScale = Vector3.one;
+
+            Camera bgCamera = bgDummyObj.AddComponent<Camera>();
+            bgCamera.clearFlags = CameraClearFlags.Skybox;
+            bgCamera.depth = 0;
+            bgCamera.cullingMask = 1 << LayerMask.NameToLayer("Background");
+        }
+
+        // Input Device
+
+        public void AddB2Input() {
+            GameObject dummyObj = new GameObject();
+            dummyObj.name = "B2Input (" + dummyObj.GetHashCode() + ")";
+            dummyObj.transform.parent = this.transform;
+
+            this.b2Input = dummyObj.AddComponent<B2Input>();
+            this.b2Input.world = this;
+            this.b2Input.Init();
+        }
+
+        // Audio
+
+        // Audio Manager
+
+        public void AddAudioManager() {
+            GameObject monoBehaviourObj = new GameObject();
+            monoBehaviourObj.name = "AudioManager (" + monoBehaviourObj.GetHashCode() + ")";
+
+            this.audioManager = monoBehaviourObj.AddComponent<Audio.Manager>();
+            this.audioManager.world = this;
+            this.audioManager.Init();
+        }
+
+        // Radio
+
+        public void AddRadioPlayer() {
+            GameObject monoBehaviourObj = new GameObject();
+            monoBehaviourObj.name = "RadioPlayer (" + monoBehaviourObj.GetHashCode() + ")";
+            monoBehaviourObj.transform.parent = this.transform;
+
+            this.radioPlayer = monoBehaviourObj.AddComponent<RadioPlayer>();
+            this.radioPlayer.radioRate = new B2Range(30.0f, 90.0f);
+            this.radioPlayer.world = this;
+            this.radioPlayer.Init();
+        }
+
+        // Etc
+
+        IEnumerator WaitAndFading(float _waitTime) {
+            yield return new WaitForSeconds(_waitTime);
+
+            Texture2D[] _textures = new Texture2D[] { Resources.Load("Fading/fade_effect_black_inner") as Texture2D, Resources.Load("Fading/fade_effect_black_outer") as Texture2D };
+            float[] _startDelays = new float[] { 0.0f, 0.45f };
+            float[] _durations = new float[] { 0.5f, 2.0f };
+            Vector2[] _birthSize = new Vector2[] { new Vector2(MultipleScreens.width, MultipleScreens.width) * 5, new Vector2(MultipleScreens.width, MultipleScreens.width) };
+            Vector2[] _deathSize = new Vector2[] { new Vector2(MultipleScreens.width, MultipleScreens.width) * 5, new Vector2(MultipleScreens.width, MultipleScreens.width) * 10 };
+
+            AddFadingBox(_textures, _startDelays, _durations, _birthSize, _deathSize);
+        }
+
+        // IEnumerator
+
+        IEnumerator StartGame(float _waitTime) {
+            // Add API Manager
+            AddAPIManager();
+
+            // yield return{ WaitForSeconds }
+            yield return new WaitForSeconds(_waitTime);
+
+            RemoveLoadingBox();
+
+            // Loader
+            inputPhase = InputPhase.Up;
+            phase = World.Phase.Menu;
+            visible = true;
+            if(platform == Platform.Mobile) {
+                Application.targetFrameRate = 60;
+            }
+
+            // Platform
+            if(platform == Platform.Mobile) {
+                RenderSettings.ambientLight = new Color32(163, 163, 163, 255);
+            }
+
+            switch(platform) {
+                case Platform.PC:
+                    AddUniStorm();
+                    break;
+                case Platform.Mobile:
+                    AddWeather();
+                    break;
+            }
+
+            AddBuild();
+
+            AddTerrain();
+            AddWaitingPoints();
+
+            AddTrafficManager();
+
+            AddMissionManager();
+            AddTutorialManager();
+
+            AddTrash();
+
+            AddTower();
+
+            AddParkingLots();
+
+            AddVehicles();
+            AddExhibits();
+
+            AddTooltipBox();
+
+            if(this.platform == Platform.PC) {
+                AddDecorations();
+            }
+
+            // Add Sounds
+            StartCoroutine(this.AddGameplaySounds());
+
+            // Switch Car
+            this.m_SwitchCarEnable = true;
+
+            // Camera
+            ResetCamera();
+
+            // White-Box
+            Texture2D whiteBg = new Texture2D(1, 1);
+            whiteBg.SetPixel(0, 0, new Color(1, 1, 1, 0.5f));
+            whiteBg.Apply();
+            this.messageStyle = new GUIStyle();
+            this.messageStyle.wordWrap = true;
+            this.messageStyle.normal.background = whiteBg;
+            this.messageStyle.normal.textColor = Color.black;
+
+            // Physics
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bound"), LayerMask.NameToLayer("Npc"));
+
+            this.isGameInit = true;
+
+            // Flurry
+            if(this.apiManager.flurryManager != null) {
+                this.apiManager.flurryManager.LogEvent("GameLaunch");
+            }
+        }
+
+        private void AddAPIManager() {
+            GameObject monoBehaviourObj = new GameObject("APIManager");
+            this.apiManager = monoBehaviourObj.AddComponent<Airport2015.API.Manager>();
+            this.apiManager.world = this;
+            this.apiManager.Init();
+        }
+
+        private void SetQuality() {
+        }
+
+        // BeginMission
+
+        public void BeginMission(string _id) {
+            Debug.Log("BeginMission (" + _id + ")");
+
+            this.uiManager.machineMenu.visible = true;
+            this.uiManager.minimap.visible = true;
+
+            this.phase = World.Phase.Mission;
+
+            Mission.Base nextMission = missionManager.Find(_id);
+            ApplyMission(nextMission);
+
+            switch(this.mission.type) {
+                case global::Airport2015.Gameplay.Mission.Type.Career:
+                    if(this.apiManager.flurryManager != null) {
+                        this.apiManager.flurryManager.LogEvent("CareerMissionStart", "ID", this.mission.id);
                     }
                     break;
-                }}
-                // CargoCenter
-                if (operation.HasTask(Task.Type.Cargo) == true) {
-                    AddCargoCenter(operation);
-                }
-                break;
-            }}
-        }
-
-        public void RespawnVehicles () {
-            foreach (Vehicle vehicle in decorationVehicles) {
-                vehicle.ResetToOriginal();
-            }
-            List<Vehicle.Type> types = new List<Vehicle.Type> {
-                Vehicle.Type.Pushback,
-                Vehicle.Type.CargoLoader,
-                Vehicle.Type.CargoTransporter,
-                Vehicle.Type.Refuel,
-                Vehicle.Type.Catering,
-                Vehicle.Type.Deice,
-                Vehicle.Type.SnowPlow,
-                Vehicle.Type.SnowBlower,
-                Vehicle.Type.SnowBroom,
-                Vehicle.Type.PassengerStair,
-                Vehicle.Type.PassengerBus,
-                Vehicle.Type.ElectricityTransporter,
-                Vehicle.Type.FollowMe
-            };
-            types.ForEach ((Vehicle.Type _vehicleType) => {
-                RespawnVehicle(_vehicleType);
-            });
-            jetBridges.ForEach ((Dynamic.JetBridge _jetBridge) => {
-                _jetBridge.Reset();
-            });
-            uiManager.warningBox.ResetAll();
-        }
-
-        private void Update () {
-            if (uiManager != null) {
-                uiManager.OnUpdate();
-            }
-            switch (phase) {
-            case Phase.Option:
-                return;
-            }
-            foreach (Dynamic.Airplane airplane in airplanes) {
-                airplane.OnUpdate();
-            }
-            if (vehicle != null) {
-                vehicle.OnUpdate();
-            }
-            if (b2Input != null) {
-                b2Input.OnUpdate();
-            }
-            if (b2Camera != null) {
-                b2Camera.OnUpdate();
-            }
-            if (tutorialManager != null) {
-                tutorialManager.OnUpdate();
-            }
-            if (missionManager != null) {
-                missionManager.OnUpdate();
-            }
-            if (keepOut != null) {
-                keepOut.OnUpdate();
-            }
-            cargoCenters.ForEach((Dynamic.CargoCenter cargoCenter) => {
-                cargoCenter.OnUpdate();
-            });
-            busStations.ForEach((Dynamic.BusStation busStation) => {
-                busStation.OnUpdate();
-            });
-            switch (platform) {
-            case Platform.PC: {
-                if (b2Camera != null) {
-                    b2Camera.distance += -Input.GetAxis("Mouse ScrollWheel");
-                }
-                break;
-            }
-            case Platform.Mobile: {
-                break;
-            }}
-        }
-
-        public void OnUp () {
-            if (GUIUtility.hotControl != 0) {
-                return;
-            }
-            if (IsInputOnDown(1) == true) {
-                inputPhase = InputPhase.Down;
-                lastInputPosition = GetInputPosition(false);
-            }
-        }
-
-        public void OnDown () {
-            Vector3 deltaDelta = GetInputPosition(false) - lastInputPosition;
-            lastInputPosition = GetInputPosition(false);
-            if (Vector3.Distance(Vector3.zero, deltaDelta) >= 2.0f) {
-                inputPhase = InputPhase.Drag;
-            }
-            if (IsInputOnUp(1) == true) {
-                inputPhase = InputPhase.Up;
-                lastInputPosition = new Vector3(float.NaN, float.NaN, float.NaN);
-            }
-        }
-
-        public void OnDrag () {
-            Vector3 deltaDelta = GetInputPosition(false) - lastInputPosition;
-            lastInputPosition = GetInputPosition(false);
-            deltaDelta = MultipleScreens.Rescale(deltaDelta);
-            b2Camera.Pitch(deltaDelta.y * 0.1f);
-            b2Camera.Yaw(deltaDelta.x * 0.1f);
-            if (IsInputOnUp(1) == true) {
-                inputPhase = InputPhase.Up;
-                lastInputPosition = new Vector3(float.NaN, float.NaN, float.NaN);
-            }
-        }
-
-        private void FixedUpdate () {
-            if (uiManager != null) {
-                uiManager.OnFixedUpdate();
-            }
-            switch (phase) {
-            case Phase.Option:
-                return;
+                case global::Airport2015.Gameplay.Mission.Type.Instance:
+                    if(this.apiManager.flurryManager != null) {
+                        this.apiManager.flurryManager.LogEvent("RandomMissionStart");
+                    }
+                    break;
             }
 
-            airplanes.ForEach((Dynamic.Airplane airplane) => {
-                airplane.OnFixedUpdate();
-            });
-            vehicles.ForEach((Dynamic.Vehicle vehicle) => {
-                vehicle.OnFixedUpdate();
-            });
-            reflections.ForEach ((Reflection reflection) => {
-                reflection.OnFixedUpdate();
-            });
-            clouds.ForEach ((Visuals.Cloud cloud) => {
-               cloud.OnFixedUpdate();
-            });
-            jetBridges.ForEach ((Dynamic.JetBridge jetBridge) => {
-                jetBridge.OnFixedUpdate();
-            });
-            cargoCenters.ForEach ((Dynamic.CargoCenter cargoCenter) => {
-                cargoCenter.OnFixedUpdate();
-            });
-            busStations.ForEach ((Dynamic.BusStation busStation) => {
-                busStation.OnFixedUpdate();
-            });
-            minigames.ForEach ((Minigame.Base minigame) => {
-                minigame.OnFixedUpdate();
-            });
-            if (b2Input != null) {
-                b2Input.OnFixedUpdate();
-            }
-            if (radioPlayer != null) {
-                radioPlayer.OnFixedUpdate();
-            }
-            if (trafficManager != null) {
-                trafficManager.OnFixedUpdate();
-            }
-            if (tower != null) {
-                tower.OnFixedUpdate();
-            }
-            if (b2Camera != null) {
-                b2Camera.OnFixedUpdate();
-            }
-            if (tutorialManager != null) {
-                tutorialManager.OnFixedUpdate();
-            }
-            if (missionManager != null) {
-                missionManager.OnFixedUpdate();
-            }
-            if (tooltipBox != null) {
-                tooltipBox.OnFixedUpdate();
-            }
-            if (weather != null) {
-                weather.OnFixedUpdate();
-            }
-            if (loadingBox != null) {
-                loadingBox.OnFixedUpdate();
-            }
-            if (keepOut != null) {
-                keepOut.OnFixedUpdate();
-            }
-            TimeFlow();
-        }
-
-        public void TimeFlow () {
-            // World
-            if (platform == Platform.PC && weatherSystem != null && weatherMode == 0) {
-                weatherTime += Time.fixedDeltaTime;
-                if (weatherTime > nextWeatherUpdate) {
-                    nextWeatherUpdate += 1800.0f;
-                    LoadWeatherConfig();
+            foreach(Mission.Operation operation in this.mission.operations) {
+                foreach(Mission.Task task in operation.tasks) {
+                    if(this.apiManager.flurryManager != null) {
+                        this.apiManager.flurryManager.LogEvent("SelectTask", "Type", task.type.ToString());
+                    }
                 }
             }
-            // Mission
-            switch (phase) {
-            case Phase.FreePlay:
-            case Phase.Mission: {
-                break;
-            }
-            default: {
-                return;
-            }}
-            time += Time.fixedDeltaTime;
-            missions.ForEach ((InProgress _mission) => {
-                _mission.TimeFlow();
-            });
-        }
 
-        private void LateUpdate () {
-            if (trash != null) {
-                trash.Empty();
+            // Tutorial
+            switch(_id) {
+                // Delivery
+                case "AB 0001":
+                    this.tutorialManager.Clear();
+                    this.tutorialManager.Apply(new string[] { "D1", "D2", "D3", "D4", "D5", "D6", "D7", "D8", "E1", "E2", "E3", "E4", "E5" });
+                    break;
+                // ILS
+                case "IS 0001":
+                    this.tutorialManager.Clear();
+                    this.tutorialManager.Apply(new string[] { "G3", "G4", "G5" });
+                    break;
             }
         }
-
-        private void OnGUI () {
-            GUI.enabled = (PopupManager.PopupHandler.m_PopupList.Count == 0);
-            Rect rect = new Rect();
-            rect.width = Screen.width / 2.0f;
-            rect.height = Screen.height / 6.0f;
-            rect.x = Screen.width / 2.0f - rect.width / 2.0f;
-            rect.y = Screen.height / 6.0f;
-            if (screenCapture != null) {
-                screenCapture.OnDraw();
-            }
-            if (uiManager != null) {
-                uiManager.OnDraw();
-            }
-            if (tooltipBox != null) {
-                tooltipBox.OnDraw();
-            }
-            if (loadingBox != null) {
-                loadingBox.OnDraw();
-            }
-        }
-
-        public void ReleaseControl () {
-            if (vehicle == null) {
-                return;
-            }
-
-            SetMinigameVisibles(vehicle.type, false);
-
-            // Remove Width Indicaters
-            uiManager.warningBox.isCaution = false;
-            uiManager.warningBox.isNpcAirplane = false;
-            uiManager.warningBox.isProhibit = false;
-            uiManager.warningBox.isNearProhibit = false;
-
-            // Remove Infobox Indicaters
-            uiManager.infoBoxes[0].infoBoxImage = string.Empty;
-            uiManager.infoBoxes[1].infoBoxImage = string.Empty;
-            uiManager.infoBoxes[0].infoBoxString = string.Empty;
-            uiManager.infoBoxes[1].infoBoxString = string.Empty;
-
-            switch (vehicle.type) {
-            case Vehicle.Type.JetBridge: {
-                break;
-            }
-            case Vehicle.Type.Deice: {
-                vehicle.driver.throttle = 0.0f;
-                minimap.FindMark(vehicle.gameObject).image.sprite = Resources.Load<Sprite>("UI/Minimap/minimap_player_n");
-                minimap.BringMarkToBack(minimap.FindMark(vehicle.gameObject));
-                Dynamic.Deice deice = vehicle as Dynamic.Deice;
-                if (deice.gun != null) {
-                    deice.gun.emit = false;
-                }
-                break;
-            }
-            default: {
-                vehicle.driver.throttle = 0.0f;
-                minimap.FindMark(vehicle.gameObject).image.sprite = Resources.Load<Sprite>("UI/Minimap/minimap_player_n");
-                minimap.BringMarkToBack(minimap.FindMark(vehicle.gameObject));
-                break;
-            }}
-            vehicle.sender.visible = false;
-            vehicle.Release();
-            if (vehicle.transform.Find("WingMirrorLeft") != null) {
-                RemoveReflection(vehicle.transform.Find("WingMirrorLeft").gameObject);
-            }
-            if (vehicle.transform.Find("WingMirrorRight") != null) {
-                RemoveReflection(vehicle.transform.Find("WingMirrorRight").gameObject);
-            }
-            b2Camera.Focus(null, true);
-            vehicle = null;
-        }
-
-
-
     }
-
-
-
 }
