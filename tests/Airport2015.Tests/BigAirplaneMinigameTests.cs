@@ -216,10 +216,7 @@ namespace Airport2015.Tests {
       var electricity = (Minigame.ElectricityTransporter)MinigameOf (operation, Task.Type.Electricity);
       Assert.Equal (Minigame.ElectricityTransporter.Phase.LocatePlug, electricity.phase);
 
-      Transform plug = GameObject.Find ("ChargeTools").transform.Find ("Plug");
-      Vector3 grip = new Vector3 (0f, 0.8f, 0f);
-      Drag (OnScreen (plug.position + grip), OnScreen (plug.position + grip + new Vector3 (-0.12f - plug.localPosition.x, 0f, 0f)));
-      Drag (OnScreen (plug.position + grip), OnScreen (plug.position + grip + new Vector3 (0f, 0.25f, 0f)));
+      PlugIn ();
       Assert.Equal (Minigame.ElectricityTransporter.Phase.Charge, electricity.phase);
       RunUntil (() => electricity.status == Minigame.Status.Completed, 20f);
 
@@ -241,13 +238,18 @@ namespace Airport2015.Tests {
       operation = BeginMission (Vehicle.Type.Jumbo747, "B14", Task.Type.Electricity);
       DriveInto (operation, Vehicle.Type.ElectricityTransporter, Task.Type.Electricity);
       Stabilize ();
+      PlugIn ();
+      Assert.True (World.Global.audioManager.IsPlaying ("electricity_02"));
+      Abort ();
+      Assert.False (World.Global.audioManager.IsPlaying ("electricity_02"));
+    }
+
+    // Drags the power cart's plug over its slot, then up into it.
+    static void PlugIn () {
       Transform plug = GameObject.Find ("ChargeTools").transform.Find ("Plug");
       Vector3 grip = new Vector3 (0f, 0.8f, 0f);
       Drag (OnScreen (plug.position + grip), OnScreen (plug.position + grip + new Vector3 (-0.12f - plug.localPosition.x, 0f, 0f)));
       Drag (OnScreen (plug.position + grip), OnScreen (plug.position + grip + new Vector3 (0f, 0.25f, 0f)));
-      Assert.True (World.Global.audioManager.IsPlaying ("electricity_02"));
-      Abort ();
-      Assert.False (World.Global.audioManager.IsPlaying ("electricity_02"));
     }
 
     static void Abort () {
