@@ -148,6 +148,29 @@ namespace Airport2015.Tests {
       Assert.True (MinigameOf (operation, Task.Type.JetBridge).visible);
     }
 
+    // The tween that turns the follow-me spot's images: a run starts at the original; once it stops at the target, ping-pong comes back.
+    [Fact]
+    public void ATweenRunsFromItsOriginalToItsTargetThenStopsOrComesBack () {
+      TestGame.Start ();
+      B2Tween Tween (WrapMode wrapMode) {
+        B2Tween tween = new GameObject ("Tween").AddComponent<B2Tween> ();
+        tween.type = B2Tween.Type.Translate;
+        tween.transition = B2Tween.Transition.Linear;
+        tween.wrapMode = wrapMode;
+        tween.target.position = new Vector3 (10f, 0f, 0f);
+        tween.duration = 1f;
+        tween.Init ();
+        return tween;
+      }
+      B2Tween once = Tween (WrapMode.Once), pingPong = Tween (WrapMode.PingPong);
+      Assert.Equal (Vector3.zero, once.transform.position);
+      TestGame.Run (1.5f);
+      Assert.InRange (once.transform.position.x, 9.7f, 10.1f);
+      Assert.InRange (pingPong.transform.position.x, 4f, 6f);
+      TestGame.Run (1f);
+      Assert.InRange (once.transform.position.x, 9.7f, 10.1f);
+    }
+
     [Fact]
     public void TheJetBridgeIsSteeredToTheDoorAndBoardsForTenSeconds () {
       Operation operation = BeginMission (Vehicle.Type.AirbusA380, "B14", Task.Type.JetBridge, Task.Type.Refuel);

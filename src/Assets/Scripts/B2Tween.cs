@@ -102,6 +102,10 @@ namespace Airport2015 {
 					case WrapMode.PingPong:
 						Invert();
 						break;
+					default:
+						velocity = Vector3.zero;
+						acceleration = 0f;
+						break;
 				}
 			}
 		}
@@ -111,7 +115,7 @@ namespace Airport2015 {
 		
 		public virtual void Reset () {
 			switch(direction){
-				case Direction.Forward:
+				case Direction.Backward:
 					switch(type){
 						case Type.Translate:
 							if(isLocal){
@@ -134,7 +138,7 @@ namespace Airport2015 {
 						break;
 					}
 					break;
-				case Direction.Backward:
+				case Direction.Forward:
 					switch(type){
 						case Type.Translate:
 							if(isLocal){
@@ -179,6 +183,9 @@ namespace Airport2015 {
 			Reset ();
 			
 			switch(transition){
+				case Transition.Linear:
+					Linear();
+					break;
 				case Transition.EaseIn:
 					transition = Transition.EaseOut;
 					EaseOut();
@@ -205,6 +212,7 @@ namespace Airport2015 {
 			}
 			distance = delta.magnitude;
 			initialSpeed = distance / duration;
+			initialSpeed *= (int)direction;
 			finalSpeed = initialSpeed;
 			acceleration = 0f;
 		}
