@@ -212,6 +212,12 @@ namespace Airport2015.Tests {
     [Fact]
     public void CargoOnDepartureGoesFromTheLoadCentreIntoTheHold () {
       Begin ("AB 0018", Gate.Purpose.Departure);
+      // The transporter's load centre pages through the mission's departure operations with a cargo task.
+      var loadCentre = new GameObject ("Load centre").AddComponent<CargoCenterLoad> ();
+      loadCentre.world = World.Global;
+      loadCentre.Init ();
+      Assert.Same (World.Global.mission.FindOperation (Operation.Location.Terminal), loadCentre.CurrentOperation);
+      UnityEngine.Object.Destroy (loadCentre.gameObject);
       World.Global.Control (Vehicle.Type.CargoTransporter);
       TestGame.Run (0.5f);
       var transporter = (CargoTransporter)World.Global.vehicle;

@@ -50,6 +50,13 @@ public class CargoCenterLoad : CargoCenter {
 
 		m_CargoTakenBefore.Clear ();
         base.FindOperations();
+        if (mission != null) {
+            foreach (Operation operation in mission.operations) {
+                if (operation.HasTask(Task.Type.Cargo) && IsMyTypeOfOperation(operation)) {
+                    AddOperation(operation);
+                }
+            }
+        }
     }
     protected override void AddOperation(Operation operation) {
         base.AddOperation(operation);
