@@ -25,7 +25,7 @@ public class CargoCenter : MonoBehaviour {
             return null;
         }
     }
-    protected List<CarDolly> DollyList {
+    public List<CarDolly> DollyList {
         get {
             if (Driver != null) {
                 return Driver.dollies;

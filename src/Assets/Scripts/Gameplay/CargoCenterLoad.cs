@@ -104,6 +104,10 @@ public class CargoCenterLoad : CargoCenter {
     }
     public void AddCargo()
     {
+        CarDolly dolly = DollyList.Find(item => item.m_CargoPos != null && item.m_Cargo == null);
+        if (dolly != null) {
+            AddCargo(dolly);
+        }
     }
     void AddCargo(CarDolly dolly) {
         dolly.RandomCargo();
@@ -113,6 +117,10 @@ public class CargoCenterLoad : CargoCenter {
     }
     public void DropCargo()
     {
+        if (m_AddedDolly.Count > 0) {
+            m_AddedDolly[m_AddedDolly.Count - 1].DestroyCargo();
+            m_AddedDolly.RemoveAt(m_AddedDolly.Count - 1);
+        }
     }
 }
 

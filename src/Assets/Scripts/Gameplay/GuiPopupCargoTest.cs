@@ -329,6 +329,9 @@ public class GuiPopupCargoTest : GuiPopupWindow {
 			return;
 		}
 		
+		this.m_Cargo = this.m_CargoCenterLoad.m_AddedDolly.Count;
+		this.m_CargoMax = this.m_CargoCenterLoad.DollyList.FindAll(dolly => dolly.m_CargoPos != null).Count;
+		
 		string cargolabel = m_Cargo.ToString("00") +" / "+ m_CargoMax.ToString("00");
 		
 		this.m_ContentStyle.alignment = TextAnchor.UpperCenter;
